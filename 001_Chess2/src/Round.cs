@@ -1,0 +1,20 @@
+namespace Chess2
+{
+using Stone = Piece;
+using Side = Player;
+
+/// <summary>
+/// Holds who moves this round (Attacker) and who waits (Defender).
+/// </summary>
+public struct Round
+{
+    public readonly Player Attacker;
+    public readonly Player Defender;
+
+    public Round(Player attacker, Player defender)
+    {
+        Attacker = attacker;
+        Defender = defender;
+    }
+}
+}

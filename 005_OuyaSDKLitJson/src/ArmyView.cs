@@ -1,0 +1,27 @@
+using WeltaVan;
+using Chess2;
+using UnityEngine;
+
+class ArmyView
+{
+	public ArmyView(GameObject parent, Army model, bool top)
+	{
+		var insigniaGO = parent.transform.Child("Insignia").gameObject;
+		insigniaGO = insigniaGO.Replace(Insignias.InsigniaSource(model.GetType().Name), true);
+
+		Transform playerNameTransform = parent.transform.Child("Elements").Child("text_playername");
+		Bounds playerNameBounds = playerNameTransform.renderer.bounds;
+		Bounds insigniaBounds = insigniaGO.renderer.bounds;
+
+		// Moves the insignia so its edge meets the name text: its bottom to the name's top
+		// normally, its top to the name's bottom when top is true.
+		float dY = insigniaBounds.max.y - playerNameBounds.min.y;
+		if (top)
+		{
+			dY = insigniaBounds.min.y - playerNameBounds.max.y;
+		}
+
+		Vector3 oldLocalPosition = insigniaGO.transform.position;
+		insigniaGO.transform.position = new Vector3(oldLocalPosition.x, oldLocalPosition.y - dY, oldLocalPosition.z);
+	}
+}

@@ -1,0 +1,76 @@
+using UnityEngine;
+using WeltaVan;
+using System;
+using Communication;
+using Ludeme.Pages;
+using Ludeme.Notation.DL;
+
+/// <summary>
+/// Offer shown after a successful bluff call. All fields are static, so every instance shares one
+/// panel, and they must be assigned before construction.
+/// </summary>
+internal class DuelBluffCalledOfferView : GameScreen
+{
+	static GameObject Parent;
+	static Vector3 PositionEnabled;
+	static Vector3 PositionDisabled;
+	static Button GainButton;
+	static Button DestroyButton;
+	static GameObject DestroyLight;
+	static GameObject DestroyDark;
+	static GameObject AcquireLight;
+	static GameObject AcquireDark;
+
+	public DuelBluffCalledOfferView(Action<Chess2.CallBluffReward> answer, Chess2.Player player)
+	{
+		var contextScreen = new ContextScreen();
+		AddComposition(contextScreen);
+		// Select always answers Acquire and Cancel always answers Destroy.
+		contextScreen.UpdateContext(
+			new ControllerContext.ContextValues {
+				Select = new ControllerContext.ContextValue() {
+					Text = "Gain Stone",
+					What = () => {
+						answer(Chess2.CallBluffReward.Acquire);
+					}
+				},
+				Cancel = new ControllerContext.ContextValue() {
+					Text = "Destroy Stone",
+					What = () => {
+						answer(Chess2.CallBluffReward.Destroy);
+					}
+				}
+			}
+		);
+		// White shows the light Acquire and dark Destroy art, any other colour the reverse, so
+		// exactly one variant of each button is visible.
+		var isWhite = player.Color == Chess2.Color.White;
+		AcquireLight.SetActive(isWhite);
+		DestroyDark.SetActive(isWhite);
+		AcquireDark.SetActive(!isWhite);
+		DestroyLight.SetActive(!isWhite);
+	}
+
+	protected override void OnActive()
+	{
+		base.OnActive();
+		// Colliders and the 0.4 second slide apply only to pointer input.
+		if (Platforms.Current.Input().Pointy())
+		{
+			GainButton.gameObject.Component<BoxCollider>().enabled = true;
+			DestroyButton.gameObject.Component<BoxCollider>().enabled = true;
+			Parent.transform.Animate("localPosition", PositionEnabled, 0.4f);
+		}
+	}
+
+	protected override void OnInactive()
+	{
+		base.OnInactive();
+		if (Platforms.Current.Input().Pointy())
+		{
+			GainButton.gameObject.Component<BoxCollider>().enabled = false;
+			DestroyButton.gameObject.Component<BoxCollider>().enabled = false;
+			Parent.transform.Animate("localPosition", PositionDisabled, 0.4f);
+		}
+	}
+}

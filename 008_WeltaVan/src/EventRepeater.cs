@@ -1,0 +1,26 @@
+using ExitGames.Client.Photon;
+using Torbevik;
+
+namespace WeltaVan {
+	class EventRepeater {
+		private readonly ClientPeerBase Parent;
+		/// <summary>
+		/// Remembers only the last three IDs, so an older repeat is delivered again.
+		/// </summary>
+		RingBuffer<long?> RecentEvents = new RingBuffer<long?>(3);
+		public EventRepeater(ClientPeerBase parent) {
+			Parent = parent;
+		}
+		public void OnEvent(EventData eventData) {
+			var eventID = (long)eventData.Parameters[206];
+			foreach (var it in RecentEvents) {
+				// An ID seen recently is a duplicate and is dropped.
+				if (eventID == it) {
+					return;
+				}
+			}
+			RecentEvents.Add(eventID);
+			Parent.OnEvent(eventData);
+		}
+	}
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+
+namespace WeltaVan {
+	public static class TransformExtensions2 {
+		/// <summary>
+		/// Moves the object by offset and the vertices by minus offset, so the drawn mesh stays in
+		/// place and only the origin shifts.
+		/// </summary>
+		public static void MovePivot(this Transform transform, Vector3 offset) {
+			transform.position += offset;
+			offset *= -1f;
+			foreach (var mesher in transform.gameObject.GetComponents<MeshFilter>()) {
+				var vertices = mesher.sharedMesh.vertices;
+				for (int i = 0; i < vertices.Length; i++) {
+					vertices[i] += offset;
+				}
+
+				mesher.AssignVertices(vertices);
+			}
+		}
+
+		/// <summary>
+		/// Bakes the scale into the vertices and leaves the transform's scale untouched.
+		/// </summary>
+		public static void ScaleInternal(this Transform transform, Vector3 amount) {
+			foreach (var mesher in transform.gameObject.GetComponents<MeshFilter>()) {
+				var vertices = mesher.sharedMesh.vertices;
+				for (int i = 0; i < vertices.Length; i++) {
+					vertices[i].Scale(amount);
+				}
+				mesher.AssignVertices(vertices);
+			}
+		}
+	}
+}
