@@ -49,7 +49,7 @@ namespace Chess2
         }
         // The rank mapping matches Pawn: White's back rank is Rank.Eight.
         Rank startRank = Rank.One;
-        if (Team == Color.White)
+        if (Team == Color.Dark)
         {
             startRank = Rank.Eight;
         }

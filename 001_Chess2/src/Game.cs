@@ -42,8 +42,8 @@ namespace Chess2
                 switch (dest.Situation.WillAskForInputType())
                 {
                     case InputType.CallBluffReward: { var result = new IntOrMove((Int32)history.CallBluffRewards[0]); history.CallBluffRewards.RemoveAt(0); return result; }
-                    case InputType.DuelAttackerBid: { var result = new IntOrMove(history.DuelAttackerBids.Count);     history.DuelAttackerBids.RemoveAt(0); return result; }
-                    case InputType.DuelDefenderBid: { var result = new IntOrMove(history.DuelDefenderBids.Count);     history.DuelDefenderBids.RemoveAt(0); return result; }
+                    case InputType.DuelAttackerBid: { var result = new IntOrMove(history.DuelAttackerBids[0].Stones); history.DuelAttackerBids.RemoveAt(0); return result; }
+                    case InputType.DuelDefenderBid: { var result = new IntOrMove(history.DuelDefenderBids[0].Stones); history.DuelDefenderBids.RemoveAt(0); return result; }
                     case InputType.Move:            { var result = new IntOrMove(history.Moves[0]);                   history.Moves.RemoveAt(0);            return result; }
                     case InputType.OfferDuel:       { var result = new IntOrMove(history.DuelOffers[0].ToInt());      history.DuelOffers.RemoveAt(0);       return result; }
                     case InputType.Promotion:       { var result = new IntOrMove((Int32)history.Promotions[0]);       history.Promotions.RemoveAt(0);       return result; }

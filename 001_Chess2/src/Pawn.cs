@@ -21,7 +21,7 @@ namespace Chess2
         public Pawn(Player owner)
             : base(owner)
         {
-            if (Team == Color.White)
+            if (Team == Color.Dark)
             {
                 YUp = new SquareDelta(0, -1);
             }
@@ -37,7 +37,7 @@ namespace Chess2
         /// </summary>
         private Rank StartRank()
         {
-            if (Team == Color.White)
+            if (Team == Color.Dark)
             {
                 return Rank.Seven;
             }
@@ -46,7 +46,7 @@ namespace Chess2
         
         private Rank PromotionRank()
         {
-            if (Team == Color.White)
+            if (Team == Color.Dark)
             {
                 return Rank.One;
             }

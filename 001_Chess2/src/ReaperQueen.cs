@@ -13,7 +13,7 @@ namespace Chess2
     Rank OpponentBackRow()
     {
       // Threats skip this rank, so the queen never threatens that whole row.
-      return Team == Color.One ? Rank.One : Rank.Eight;
+      return Team == Color.Dark ? Rank.One : Rank.Eight;
     }
 
     public override string NiceName()

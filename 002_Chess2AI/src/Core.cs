@@ -57,7 +57,7 @@ namespace Chess2.AI {
 		/// </summary>
 		public static ICollection<Classifier> Get(Game game){
 			var classifiers = new List<Classifier>();
-			foreach(var team in new[]{Color.White, Color.Black}){
+			foreach(var team in new[]{Color.Light, Color.Dark}){
 				
 				var common = Classifiers.Common.Get(game, team);
 				classifiers.AddRange(common);

@@ -18,7 +18,7 @@ namespace Chess2.AI {
 		}
 		
 		public IEnumerable<Node> Children(bool Player){
-			Color playerColor = Player ? Color.White : Color.Black;
+			Color playerColor = Player ? Color.Light : Color.Dark;
 			foreach (var child in Children(playerColor, new List<IntOrMove>())) {
 				yield return child;
 			}
@@ -52,11 +52,11 @@ namespace Chess2.AI {
 						if(optionsX == null) {
 							IEnumerable<IntOrMove> options;
 							switch(node.Game.Situation.WillAskForInputType()) {
-								case InputType.AskAcceptDuel:
+								case InputType.OfferDuel:
 									// Duel questions are always answered with option 0.
 									options = new List<IntOrMove>{new IntOrMove(0)};
 									break;
-								case InputType.AskedAcceptDuel:
+								case InputType.DuelDefenderBid:
 									options = new List<IntOrMove>{new IntOrMove(0)};
 									break;
 								case InputType.Move:
@@ -101,8 +101,8 @@ namespace Chess2.AI {
 				switch(Game.Situation.Matchup.Result.Winner) {
 					// A win is scored at the extremes of double, so it outranks any classifier
 					// total.
-					case Color.White: return Double.MaxValue;
-					case Color.Black: return Double.MinValue;
+					case Color.Light: return Double.MaxValue;
+					case Color.Dark: return Double.MinValue;
 					case null: return 0;
 				}
 			}

@@ -19,7 +19,7 @@ namespace Chess2.AI {
 		/// </summary>
 		public override Move SelectMove() {
 			var copy = Game.CopyFromHistory();
-			bool isMax = copy.Situation.ToAct() == Color.White;
+			bool isMax = copy.Situation.ToAct() == Color.Light;
 			return new Minimax(Scorer).Iterate(copy, 0, isMax).Selections[0].Move;
 		}
 

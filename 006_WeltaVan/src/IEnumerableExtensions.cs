@@ -48,6 +48,12 @@ namespace WeltaVan
         foreach (var element in sequence) yield return element;
     }
 
+    /// A new list holding the same items, safe to iterate while the source changes.
+    public static List<T> ShallowCopy<T>(this IEnumerable<T> obj)
+    {
+      return new List<T>(obj);
+    }
+
     /// Shuffle the order of the sequence.
     public static List<T> Shuffled<T>(this IEnumerable<T> obj)
     {

@@ -15,7 +15,8 @@ namespace WeltaVan
             var exception = message as Exception;
             if (exception != null)
             {
-                Log("{0} {1}".FormatX(exception, exception.TargetSite.Name));
+                Log("{0} {1}".FormatX(exception, exception.TargetSite?.Name));
+                return;
             }
             Log(message.ToString());
         }

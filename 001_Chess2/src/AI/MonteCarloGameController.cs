@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using WeltaVan;
 using WeltaVan.AI;
 
@@ -50,9 +51,9 @@ namespace Chess2.AI {
                 }
                 return numGames;
             };
-            var result = thread.BeginInvoke(null, null);
+            var result = Task.Run(thread);
             return delegate{
-                thread.EndInvoke(result);
+                result.Wait();
                 return numGames;
             };
         }

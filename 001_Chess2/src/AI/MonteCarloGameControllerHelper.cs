@@ -72,7 +72,7 @@ namespace Chess2.AI {
             var isMax = playerToAct == PlayAs;
             // The options are enumerated lazily, so what the tree sees depends on how far it reads
             // them.
-            var next = MonteCarlo.SelectNextValue(MoveGenerator(), isMax, silence: true);
+            var next = MonteCarlo.SelectNextValue(MoveGenerator(), isMax, preShuffled: true);
             return next.Move;
         }
 

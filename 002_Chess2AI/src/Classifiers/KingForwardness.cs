@@ -17,7 +17,7 @@ namespace Chess2.AI.Classifiers {
 				int y = square.Y;
 				// Black ranks are mirrored (y becomes 7-y) so both teams count forward the same
 				// way.
-				if(Team == Color.Black) {
+				if(Team == Color.Dark) {
 					y = (y*(-1)) + 7;
 				}
 				var points = Lookup[y];

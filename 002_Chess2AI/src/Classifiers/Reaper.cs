@@ -9,7 +9,7 @@ namespace Chess2.AI.Classifiers {
 		/// </summary>
 		public static ICollection<Classifier> Get(Game game, Color team){
 			return new List<Classifier> {
-				new PieceCounter(typeof(Reaper), 1, team),
+				new PieceCounter(typeof(ReaperQueen), 1, team),
 				new PieceCounter(typeof(Bishop), 2, team),
 				new PieceCounter(typeof(Knight), 2, team),
 				new PieceCounter(typeof(Pawn), 8, team),
