@@ -32,7 +32,7 @@ namespace Chess2.BaseClient
 			// On disconnect, a loss for us is fed through the game's own update handler as if the
 			// server had sent it, so views and clocks finish the game normally.
 			ClientStatusChange.AddObserver ((status) => {
-				if (status == ClientStatus.Closed) {
+				if (status == ClientStatus.DEAD) {
 					// Report a disconnect as a loss where the time controls don't allow disconnects
 					if (CurrentGameInfo != null && !CurrentGameInfo.TimeControls.DisconnectOk) {
 						// A result already recorded means the game ended before the connection
@@ -43,7 +43,7 @@ namespace Chess2.BaseClient
 							// to award the loss against.
 							if (OurColor != null) {
 								var result = new GameUpdate {
-									Result = new Result(OurColor.Value.Opponent(), Result.Reasons.Disconnect),
+									Result = new Result(OurColor.Value.Opponent(), Result.Reasons.DISCONNECT),
 									When = DateTime.UtcNow
 								};
 								GameUpdates(new List<GameUpdate>{result});
@@ -56,12 +56,12 @@ namespace Chess2.BaseClient
 
 		public IRequest<bool> CreateAccount (Credentials creds)
 		{
-			return Peer.Request<Credentials, bool> (Operations.PlayerCreate, creds);
+			return Peer.Request<Credentials, bool> (Operations.CreateAccount, creds);
 		}
 
 		public IRequest<string> Login (Credentials creds)
 		{
-			var responder = Peer.Request<Credentials, string> (Operations.PlayerLogin, creds);
+			var responder = Peer.Request<Credentials, string> (Operations.Login, creds);
 			// AccountId must be set before a game starts, because the join handler compares it
 			// with the start's accounts to pick our colour and controller.
 			responder.OnResponse (accountId => AccountId = accountId);
@@ -81,7 +81,7 @@ namespace Chess2.BaseClient
 			// The handler has to unsubscribe itself, but the lambda is built before Subscribe
 			// returns; it captures this variable, which is assigned in the same statement.
 			PhotonEventSubscription subscriptionCopy = null;
-			var subscription = subscriptionCopy = Peer.Subscribe<MatchMade> (Events.MatchMade, eventData => {
+			var subscription = subscriptionCopy = Peer.Subscribe<MatchMade> (Events.MATCH_MADE, eventData => {
 				subscriptionCopy.Unsubscribe ();
 				eventResponder.ResponseReceived (eventData);
 			});
@@ -154,7 +154,7 @@ namespace Chess2.BaseClient
 				}
 			};
 
-			JoinedGame = subscription = Peer.Subscribe (Events.GameUpdate, GameUpdates);
+			JoinedGame = subscription = Peer.Subscribe (Events.GAME_UPDATED, GameUpdates);
 
 			JoinedGame.OnUnsubscribe (delegate {
 				JoinedGame = null;
@@ -224,16 +224,18 @@ namespace Chess2.BaseClient
 							// Only the batch that held the Start steps the game by hand; in later
 							// batches the pushed selection is consumed by the running game.
 							if (start != null) {
-								game.Step();
+								game.Step((Undo)null);
 							}	
 						} else if (update.Result != null) {
 							if (game != null) {
+								// A game already ended locally has stopped its own clock.
+								var toAct = game.Situation.Matchup.Result == null ? game.Situation.ToAct() : null;
 								game.Situation.Matchup.Result = update.Result;
 								// The clock of the side to act is stopped so it does not keep
 								// counting after the result.
-								var toMove = game.Situation.Matchup.Team(game.Situation.ToAct().Value).Clock;
-								if (toMove.IsRunning()) {
-									toMove.Stop();
+								var toMove = toAct == null ? null : game.Situation.Matchup.Team(toAct.Value).Clock;
+								if (toMove != null && toMove.IsRunning()) {
+									toMove.Stop((Undo)null);
 								}
 
 								game.View.OnGameUpdated();
@@ -311,13 +313,13 @@ namespace Chess2.BaseClient
 		{
 			// UpdateCount is one past the last update seen, so this fails if no update has arrived
 			// yet.
-			return Peer.Request<GameUpdate, bool> (Operations.MakeChoice, new GameUpdate { Selection = decision, UpdateCount = LastGameUpdate.UpdateCount + 1 } );
+			return Peer.Request<GameUpdate, bool> (Operations.UpdateGame, new GameUpdate { Selection = decision, UpdateCount = LastGameUpdate.UpdateCount + 1 } );
 		}
 
 		public IRequest<bool> ResignGame ()
 		{
 			// A null winner is sent with the resignation; the server decides the winner.
-			return Peer.Request<GameUpdate, bool> (Operations.MakeChoice, new GameUpdate { Result = new Result (null, Result.Reasons.Resignation) } );
+			return Peer.Request<GameUpdate, bool> (Operations.UpdateGame, new GameUpdate { Result = new Result (null, Result.Reasons.RESIGNATION) } );
 		}
 
 		public IRequest<bool> SelectArmy (Army army)
@@ -330,7 +332,7 @@ namespace Chess2.BaseClient
 			// Without a handler no event subscription is made and no event ID is sent.
 			long? eventID = null;
 			if (eventHandler != null) {
-				var subscription = Peer.Subscribe (Events.PlayerDataChange, eventHandler);
+				var subscription = Peer.Subscribe (Events.PLAYER_UPDATED, eventHandler);
 				eventID = subscription.ID;
 			}
 
@@ -359,12 +361,12 @@ namespace Chess2.BaseClient
 
 		public IRequest<int> RecordPurchase (List<OuyaReceipt> purchases)
 		{
-			return Peer.Request<List<OuyaReceipt>, int> (Operations.OuyaReceipts, purchases);
+			return Peer.Request<List<OuyaReceipt>, int> (Operations.RecordPurchase, purchases);
 		}
 
 		public IRequest<bool> CorrespondenceSubscribe (Action<CorrespondenceUpdate> eventHandler)
 		{
-			var subscription = Peer.Subscribe (Events.CorrespondenceUpdate, eventHandler);
+			var subscription = Peer.Subscribe (Events.CORRESPONDENCE_UPDATED, eventHandler);
 			// The event subscription is removed if subscribing fails or the server answers false.
 			var result = Peer.Request<string, bool> (Operations.CorrespondenceSubscribe, null, subscription.ID);
 

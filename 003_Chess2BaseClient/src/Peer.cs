@@ -73,9 +73,9 @@ namespace Chess2.BaseClient
             if (Platform == null) {
                 throw new NotImplementedException ("Forgot to set platform");
             }
-			// The protocol string sent to the server is the fixed prefix "5.1|" followed by the
+			// The protocol string sent to the server is Globals.ProtocolVersion, "|" and the
 			// platform.
-			return "5.1|" + Platform;
+			return Globals.ProtocolVersion + "|" + Platform;
 		}
 
 		public override ExitGames.Client.Photon.PhotonPeer ConnectPeer (IPhotonPeerListener listener)
@@ -84,7 +84,7 @@ namespace Chess2.BaseClient
 			peer.SentCountAllowance = 100;
 			// DisconnectTimeout is in milliseconds: 20*1000 is 20 seconds.
 			peer.DisconnectTimeout = 20*1000;
-			peer.Connect ("203.0.113.10:5055", "Chess2Server");
+			peer.Connect (Globals.ServerAddress, Globals.PhotonApplicationName);
 
 			return peer;
 		}

@@ -1,11 +1,13 @@
 namespace Chess2.Networking {
     public static class Globals {
         public const string ServerPort = "5055";
-        public const string ServerIP = "203.0.113.10";
+        public const string ServerIP = "127.0.0.1";
         /// <summary>
-        /// Combined as "IP:port" at compile time; change both parts together.
+        /// "IP:port" from the CHESS2_SERVER environment variable, else ServerIP and ServerPort.
         /// </summary>
-        public const string ServerAddress = ServerIP + ":" + ServerPort;
+        public static string ServerAddress {
+            get { return System.Environment.GetEnvironmentVariable("CHESS2_SERVER") ?? ServerIP + ":" + ServerPort; }
+        }
         public const string PhotonApplicationName = "Chess2Server";
         /// <summary>
         /// Client and server must share this version string.

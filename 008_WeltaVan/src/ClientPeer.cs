@@ -5,7 +5,6 @@ using System.Linq;
 using ByteArray = System.Byte[];
 
 using ExitGames.Client.Photon;
-using Torbevik;
 
 namespace WeltaVan {
 	/// <summary>
@@ -75,7 +74,7 @@ namespace WeltaVan {
 
 		IDGenerator NextEventID = new IDGenerator();
 		/// <summary>
-		/// FUNCTION_CALL passes the request object and casts the raw response. Every other type
+		/// VerifyProtocol passes the request object and casts the raw response. Every other type
 		/// serializes both as bytes. A null response gives default(ResponseT).
 		/// </summary>
 		protected internal IRequest<ResponseT> Request<RequestT, ResponseT>(byte requestType, RequestT request = null, long? eventID = null) where RequestT : class {
@@ -83,13 +82,13 @@ namespace WeltaVan {
 			var parameters = new Dictionary<byte, Object>();
 			if (eventID != null) {
 				var value = eventID.Value;
-				parameters[Req.EVENT_ID] = value;
+				parameters[PhotonParameters.SubscriptionID] = value;
 			}
 			if (request != null) {
-				if (requestType == RequestType.FUNCTION_CALL) {
-					parameters[Req.REQ__DATA] = request;
+				if (requestType == (byte)BaseOperations.VerifyProtocol) {
+					parameters[PhotonParameters.Request] = request;
 				} else {
-					parameters[Req.REQ__DATA] = Serialize.ToBytes(request);
+					parameters[PhotonParameters.Request] = Serialize.ToBytes(request);
 				}
 			}
 			var savedResponder = new RequestResponse<Object>();
@@ -97,7 +96,7 @@ namespace WeltaVan {
 				ResponseT cast = default(ResponseT);
 				if (response != null) {
 					Func<ResponseT> fn = null;
-					if (requestType == RequestType.FUNCTION_CALL) {
+					if (requestType == (byte)BaseOperations.VerifyProtocol) {
 						fn = () => (ResponseT)response;
 					} else {
 						fn = () => Serialize.To<ResponseT>((byte[])response);
@@ -131,26 +130,26 @@ namespace WeltaVan {
 		internal void OnOperationResponse(OperationResponse operationResponse, RequestResponse<Object> handler) {
 			// An ERROR parameter wins over RESPONSE. An error that cannot be decoded becomes a
 			// ProgrammerException error, and a missing RESPONSE yields null.
-			if (operationResponse.Parameters.ContainsKey(Resp.ERROR)) {
+			if (operationResponse.Parameters.ContainsKey(PhotonParameters.Error)) {
 				Error error = null;
 				try {
-					error = Serialize.To<Error>((byte[])operationResponse.Parameters[Resp.ERROR]);
+					error = Serialize.To<Error>((byte[])operationResponse.Parameters[PhotonParameters.Error]);
 				} catch (Exception) {
 					error = new Error {ExcType = typeof(ProgrammerException), Message = "An error occured on the client side when converting the response's error. Contact customer support."};
 				}
 				handler.ErrorReceived(error);
 			} else {
 				Object response = null;
-				operationResponse.Parameters.TryGetValue(Resp.RESPONSE, out response);
+				operationResponse.Parameters.TryGetValue(PhotonParameters.Response, out response);
 				handler.ResponseReceived(response);
 			}
 		}
 
 		/// <summary>
-		/// Keyed by subscription ID, which is matched against the EVENT_ID parameter of incoming
+		/// Keyed by subscription ID, which is matched against the SubscriptionID parameter of incoming
 		/// events.
 		/// </summary>
-		readonly DefaultDict<long, LinkedList<Action<EventData>>> Subscriptions = new DefaultDict<long, LinkedList<Action<EventData>>>(() => new LinkedList<Action<EventData>>());
+		readonly DefaultDict<long, LinkedList<Action<EventData>>> Subscriptions = new DefaultDict<long, LinkedList<Action<EventData>>>(_ => new LinkedList<Action<EventData>>());
 		protected PhotonEventSubscription Subscribe<T>(byte eventCode, Action<T> handler) {
 			long id = NextEventID.Next();
 			LinkedListNode<Action<EventData>> node = null;
@@ -162,7 +161,7 @@ namespace WeltaVan {
 							Logger.Log("Error: subscribed to wrong eventCode? {0} {1}".FormatX(eventCode, eventData.Code));
 							return;
 						}
-						var serialized = (byte[])eventData.Parameters[Req.EVENT__DATA];
+						var serialized = (byte[])eventData.Parameters[PhotonParameters.EventData];
 						T cast = Serialize.To<T>(serialized);
 						AffectWorld(() => handler(cast));
 					}
@@ -177,7 +176,7 @@ namespace WeltaVan {
 			) {ID = id};
 		}
 		internal void OnEvent(EventData eventData) {
-			var id = (long)eventData.Parameters[Req.EVENT_ID];
+			var id = (long)eventData.Parameters[PhotonParameters.SubscriptionID];
 			// Snapshot, so handlers that unsubscribe during dispatch do not alter the loop.
 			var subs = Subscriptions[id].ToArray();
 			if (!subs.Any()) {

@@ -1,5 +1,4 @@
 using ExitGames.Client.Photon;
-using Torbevik;
 
 namespace WeltaVan {
 	class EventRepeater {
@@ -12,7 +11,7 @@ namespace WeltaVan {
 			Parent = parent;
 		}
 		public void OnEvent(EventData eventData) {
-			var eventID = (long)eventData.Parameters[206];
+			var eventID = (long)eventData.Parameters[PhotonParameters.EventID];
 			foreach (var it in RecentEvents) {
 				// An ID seen recently is a duplicate and is dropped.
 				if (eventID == it) {

@@ -15,7 +15,7 @@ namespace WeltaVan {
 		public override bool Send(PhotonPeer peer, PhotonPeerRepeater parent) {
 			// Restarted on every send, so the reused instance never trips the retry limit.
 			RetryTimer = Stopwatch.StartNew();
-			CachedResponse.Parameters.Add(Req.REQ_ID, ID);
+			CachedResponse.Parameters.Add(PhotonParameters.ResponseID, ID);
 			// Answers itself at once, which removes it from the queue without any network traffic.
 			parent.OnOperationResponse(CachedResponse);
 			var currentStamp = peer.TimestampOfLastSocketReceive;

@@ -1,7 +1,6 @@
 using System;
 
 using ExitGames.Client.Photon;
-using Torbevik;
 
 namespace WeltaVan {
 	/// <summary>
@@ -86,7 +85,7 @@ namespace WeltaVan {
 		/// Type 4 is in the 1–9 range, so it jumps to the front. The instance is reused, so its ID
 		/// never changes.
 		/// </summary>
-		Requester KeepAlive = new FakeRequester {RequestType = 4};
+		Requester KeepAlive = new FakeRequester {RequestType = (byte)BaseOperations.KeepAlive};
 		public void Service() {
 			lock (Sync) {
 				if (Disconnected) {
@@ -117,8 +116,8 @@ namespace WeltaVan {
 		public void Request(Requester request) {
 			lock (Sync) {
 				request.Status = Requester.STATUS.QUEUED;
-				// The server echoes REQ_ID, which OnOperationResponse uses to find the request.
-				request.Parameters[Req.REQ_ID] = request.ID;
+				// The server echoes ResponseID, which OnOperationResponse uses to find the request.
+				request.Parameters[PhotonParameters.ResponseID] = request.ID;
 				// Types 1–9 go to the front, newest first. All others go to the back in arrival
 				// order.
 				if (request.RequestType > 0 && request.RequestType < 10) {
@@ -135,9 +134,9 @@ namespace WeltaVan {
 			EventRepeater.OnEvent(eventData);
 		}
 		public void OnOperationResponse(OperationResponse operationResponse) {
-			var requestId = (long)operationResponse.Parameters[Req.REQ_ID];
+			var requestId = (long)operationResponse.Parameters[PhotonParameters.ResponseID];
 			// Stripped so that handlers never see the routing ID.
-			operationResponse.Parameters.Remove(Req.REQ_ID);
+			operationResponse.Parameters.Remove(PhotonParameters.ResponseID);
 			Requester request = null;
 			lock (Sync) {
 				request = RequestManager.FindAndHandleRequest(requestId);
@@ -204,7 +203,7 @@ namespace WeltaVan {
 		/// the peer, so the check reruns on reconnect.
 		/// </summary>
 		void RequestCompatability() {
-			var compatabilityRequest = Parent.Request<String, String>(RequestType.FUNCTION_CALL, Parent.ProtocolVersion());
+			var compatabilityRequest = Parent.Request<String, String>((byte)BaseOperations.VerifyProtocol, Parent.ProtocolVersion());
 			compatabilityRequest.OnResponse(compatability => {
 				lock (Sync) {
 					if (!ProtocolCompatability.IsCompatable(compatability)) {
@@ -228,7 +227,7 @@ namespace WeltaVan {
 			}
 		}
 		void RequestSession() {
-			var sessionRequest = Parent.Request<None, Session>(RequestType.SESSION_REQUEST);
+			var sessionRequest = Parent.Request<None, Session>((byte)BaseOperations.GetSession);
 			sessionRequest.OnResponse(session => this.Session = session);
 			sessionRequest.OnError(error => DisposeChild());
 		}
@@ -240,7 +239,7 @@ namespace WeltaVan {
 				Session = null;
 				Disconnect();
 			};
-			var recoveryRequest = Parent.Request<Session, bool>(RequestType.SESSION_RECOVERY, Session);
+			var recoveryRequest = Parent.Request<Session, bool>((byte)BaseOperations.RecoverSession, Session);
 			recoveryRequest.OnResponse(success => {
 				if (!success) {
 					fail();

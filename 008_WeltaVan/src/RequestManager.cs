@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using ExitGames.Client.Photon;
-using Torbevik;
 
 namespace WeltaVan {
 	/// <summary>
