@@ -12,7 +12,7 @@ namespace WeltaVan
 		{
 			var res = self.GetComponent<T>();
 			if ( res == null )
-				throw new VelrotoException( "Component {0} not found on {1}".FormatX( typeof( T ).Name, self.transform.FullName() ) );
+				throw new LudemeException( "Component {0} not found on {1}".FormatX( typeof( T ).Name, self.transform.FullName() ) );
 
 			return res;
 		}

@@ -29,7 +29,7 @@ namespace WeltaVan{
 			where T : Component{
 			T ret = self.GetComponent<T>();
 			if(ret == null){
-				throw new VelrotoException("Component {0} not found on {1}".FormatX(typeof(T).Name, self.transform.FullName()));
+				throw new LudemeException("Component {0} not found on {1}".FormatX(typeof(T).Name, self.transform.FullName()));
 			}
 			return ret;
 		}

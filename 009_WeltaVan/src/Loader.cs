@@ -68,7 +68,7 @@ namespace WeltaVan
 		public static bool Logging = false;
 
 		/// <summary>
-		/// Never returns null: throws VelrotoException when no hook produces an object. TotalTime
+		/// Never returns null: throws LudemeException when no hook produces an object. TotalTime
 		/// adds every call, so a load made through the cache hook is counted twice, once for the
 		/// outer call and once for the nested one.
 		/// </summary>
@@ -90,13 +90,13 @@ namespace WeltaVan
 				Logger.Log( "More than 10ms {0} - {1} - {2} - {3}".FormatX( t.Name, path, elapsed, TotalTime ) );
 
 			if ( result == null )
-				throw new VelrotoException( "Could not find resource of type {1}: {0}".FormatX( path, t ) );
+				throw new LudemeException( "Could not find resource of type {1}: {0}".FormatX( path, t ) );
 
 			return result;
 		}
 
 		private static DefaultDict<Type, Dictionary<string, Object>> Cache = new DefaultDict<Type, Dictionary<string, Object>>(
-			() => new Dictionary<string, Object>()
+			_ => new Dictionary<string, Object>()
 			);
 	}
 }

@@ -25,7 +25,7 @@ namespace WeltaVan {
 
 		protected Vector2[] AlphaUV = new Vector2[4];
 
-		public ProgressBar(GameObject full, EmptyCenter center) : base(full, isExternal: true) {
+		public ProgressBar(GameObject full, EmptyCenter center) : base(full, wrapper: true) {
 			Full = full.GetComponent<MeshFilter>();
 			Center = center;
 			InitialTransform = full.transform.localPosition;

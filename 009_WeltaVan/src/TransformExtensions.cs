@@ -36,7 +36,7 @@ namespace WeltaVan{
 		public static Transform Child(this Transform self, string name){
 			Transform ret = self.FindChild(name);
 			if(ret == null){
-				throw new VelrotoException(
+				throw new LudemeException(
 					"Could not find {0} under {1}".FormatX(
 						name,
 						self.FullName()

@@ -1,0 +1,45 @@
+// Stands in for the Unity engine: keyboard, mouse and touch input, fed by the host between frames.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum KeyCode { Return, Z, KeypadEnter }
+
+	public struct Touch
+	{
+		public Vector2 position;
+	}
+
+	public static class Input
+	{
+		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+		static HashSet<KeyCode> now = new HashSet<KeyCode>(), before = new HashSet<KeyCode>();
+		static readonly bool[] buttons = new bool[3];
+		static string typed = "";
+
+		/// <summary>Host: holds a key down or lets it go; frames see it from the next one on.</summary>
+		public static void SetKey(KeyCode key, bool down) { if (down) held.Add(key); else held.Remove(key); }
+		/// <summary>Host: holds mouse button 0 (left), 1 (right) or 2 (middle) down or lets it go.</summary>
+		public static void SetMouseButton(int button, bool down) { buttons[button] = down; }
+		/// <summary>Host: characters typed before the next frame; that frame reads them as inputString.</summary>
+		public static void Type(string characters) { typed += characters; }
+
+		internal static void NextFrame()
+		{
+			before = now;
+			now = new HashSet<KeyCode>(held);
+			inputString = typed;
+			typed = "";
+		}
+
+		public static bool GetKey(KeyCode key) { return now.Contains(key); }
+		/// <summary>True in the frame the key was let go.</summary>
+		public static bool GetKeyUp(KeyCode key) { return before.Contains(key) && !now.Contains(key); }
+		public static bool GetMouseButton(int button) { return buttons[button]; }
+
+		/// <summary>Pixels from the bottom left; the host sets it.</summary>
+		public static Vector3 mousePosition { get; set; }
+		public static string inputString { get; private set; } = "";
+		public static Touch[] touches { get; set; } = new Touch[0];
+	}
+}
