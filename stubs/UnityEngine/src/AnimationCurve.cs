@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default, Once, Loop, PingPong, ClampForever }
+	public enum WrapMode { Default, Loop, PingPong }
 
 	public struct Keyframe
 	{

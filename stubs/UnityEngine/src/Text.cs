@@ -7,13 +7,13 @@ namespace UnityEngine
 {
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
-	public enum TextAlignment { Left, Center, Right }
+	public enum TextAlignment { Left, Center }
 
 	public class Font : Object
 	{
 		Material fontMaterial;
 
-		public Material material { get { return fontMaterial ?? (fontMaterial = new Material(Shader.Find("GUI/Text Shader"))); } set { fontMaterial = value; } }
+		public Material material { get { return fontMaterial ?? (fontMaterial = new Material(Shader.Find("GUI/Text Shader"))); } }
 
 		/// <summary>The font a new text mesh starts with.</summary>
 		internal static readonly Font builtin = new Font { name = "Arial" };
