@@ -63,6 +63,10 @@ namespace Chess2.AI {
 									options = LegalMoveGenerator.SelectMove(node.Game)
 										.Select(move => new IntOrMove(move));
 									break;
+								case InputType.Promotion:
+									options = node.Game.Situation.Round.Attacker.Army.Promotions()
+										.Select(promotion => new IntOrMove((int) promotion));
+									break;
 								default:
 									throw new NotImplementedException();
 							}
