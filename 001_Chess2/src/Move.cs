@@ -10,7 +10,7 @@ namespace Chess2
 
         public abstract Square RepresentativeSquare();
 
-        public abstract Capture Resolve(Situation situation, Undo undo);
+        public abstract Capture Resolve(Situation situation, Undo undo = null);
 
         public virtual int RepresentativeButton()
         {

@@ -252,7 +252,7 @@ namespace Chess2
         /// Events fire only when no undo stack is given, so simulated or reversible changes stay
         /// silent.
         /// </summary>
-        public void MovedPiece(Piece piece, Square from, Square to, Undo undo)
+        public void MovedPiece(Piece piece, Square from, Square to, Undo undo = null)
         {
             if (undo == null)
             {
@@ -260,7 +260,7 @@ namespace Chess2
             }
         }
 
-        public void AddedPiece(Piece piece, Square to, Undo undo)
+        public void AddedPiece(Piece piece, Square to, Undo undo = null)
         {
             if (undo == null)
             {
@@ -268,7 +268,7 @@ namespace Chess2
             }
         }
 
-        public void RemovedPiece(Piece piece, Square from, Undo undo)
+        public void RemovedPiece(Piece piece, Square from, Undo undo = null)
         {
             if (undo == null)
             {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Chess2;
 using Chess2.Networking;
-using CommunityExpress;
 using WeltaVan;
 using UnityEngine;
 
@@ -194,7 +193,7 @@ public class ArmySelectScreen : GameScreen
         internal static void Kill(ArmySelectScreen top)
         {
             if (!Killed) {
-                FindParent(top).gameObject.Destroy(raw: false);
+                FindParent(top).gameObject.Destroy(immediate: false);
                 Killed = true;
             }
         }
@@ -295,9 +294,9 @@ public class ArmySelectScreen : GameScreen
                 };
                 foreach (var p in pieces)
                 {
-                    PieceView pieceView = new PieceView(p.Value, Chess2.Color.NONE);
+                    PieceView pieceView = new PieceView(p.Value, Chess2.Color.Light);
                     pieceView.Show(PieceView.Viewer.Flat, true);
-                    pieceView.SubView(PieceView.Viewer.Traditional).gameObject.Destroy(raw:false);
+                    pieceView.SubView(PieceView.Viewer.Traditional).gameObject.Destroy(immediate: false);
                     // The traditional sub-view is removed and the flat one goes in render queue
                     // 3000, so only the flat icon draws in the menu.
                     pieceView.SubView(PieceView.Viewer.Flat).renderer.sharedMaterial.renderQueue = 3000;
@@ -517,7 +516,7 @@ public class ArmySelectScreen : GameScreen
             SinglePlayer.CurrentMenu = new TextMenu<Army>(obj, menuItems, ArmySelectedOnline, p => new MenuItem(this, p.Value));
             // The menu is destroyed when the screen is removed, and OnRemoved then resets this to
             // an empty action.
-            OnUnPushed += () => { SinglePlayer.CurrentMenu.Destroy(raw: false); };
+            OnUnPushed += () => { SinglePlayer.CurrentMenu.Destroy(immediate: false); };
 
             if (preSelect.IsNullOrEmpty())
             {
@@ -752,7 +751,7 @@ public class ArmySelectScreen : GameScreen
         // unset.
         if (SinglePlayer.Next == null && DoublePlayer != null && DoublePlayer.Next == null)
         {
-            throw new VelrotoException("Use ArmySelectScreen.Push");
+            throw new LudemeException("Use ArmySelectScreen.Push");
         }
         OnPushed();
         // OnPushed is cleared after it runs, so every push must set it again.

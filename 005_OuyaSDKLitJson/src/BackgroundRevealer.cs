@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Chess2;
-using Chess2.CommunityExpress;
 using WeltaVan;
 using UnityEngine;
 
@@ -44,7 +43,7 @@ public class BackgroundRevealer : GameScreen
     /// Only records the target state; it is applied in OnHidden. angleMult tilts the view by 8
     /// degrees per unit, so 1 gives 8 degrees and -1 gives -8.
     /// </summary>
-    public void Reveal(GameScreen occluder, Vector2 vanishingPoint, Chess2.Color viewFrom, float angleMult)
+    public void Reveal(GameScreen occluder, Vector2 vanishingPoint, Chess2.Color viewFrom, float angleMult = 1f)
 	{
         this.TargetVanishingPoint = vanishingPoint;
         this.ViewFrom = viewFrom;

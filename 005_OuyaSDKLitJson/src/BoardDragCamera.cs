@@ -1,7 +1,7 @@
 using WeltaVan;
 using UnityEngine;
 
-class BoardDragCamera : LudemeBehavior
+class BoardDragCamera : VelrotoBehavior
 {
   static BoxCollider Collider;
   static bool _EnableRotation;

@@ -3,6 +3,7 @@ using Chess2.AI;
 using Chess2.Networking;
 using WeltaVan;
 using System;
+using Result = Chess2.Result;
 
 /// <summary>
 /// Single-player match against the Monte Carlo AI, with sides chosen at random.
@@ -56,7 +57,7 @@ class BotGame
         {
             // A quit always counts as a loss for the player, whose color is viewFrom.Opponent().
             var loserColor = viewFrom.Opponent();
-			var result = new Result(loserColor, Result.Reasons.GaveUp);
+			var result = new Result(loserColor, Result.Reasons.RESIGNATION);
             game.Situation.Matchup.Result = result;
             game.View.OnGameUpdated();
         };

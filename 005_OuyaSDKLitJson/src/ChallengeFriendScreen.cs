@@ -1,6 +1,6 @@
 using Chess2.BaseClient;
 using Chess2.Networking;
-using Envelope;
+using Slider = Envelope.Slider;
 using WeltaVan;
 using System.Collections.Generic;
 using System.Linq;

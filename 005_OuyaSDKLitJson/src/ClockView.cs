@@ -26,7 +26,7 @@ public class ClockView
 		var textObject = parent.transform.Child("Elements").Child("text_time").gameObject;
 		Text = textObject.ReplaceLabel("00:00");
 
-		BarView = new ProgressBar(Clock, ProgressBar.EmptyCenter.Occupied);
+		BarView = new ProgressBar(Clock, ProgressBar.EmptyCenter.SIDES);
 
 		var hourglassObject = parent.transform.Child("Elements").Child("hourglass_fill_your_turn").gameObject;
 		HourglassMesh = hourglassObject.GetComponent<MeshFilter>().sharedMesh;

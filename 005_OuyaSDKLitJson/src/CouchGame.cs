@@ -3,6 +3,7 @@ using Chess2.AI;
 using Chess2.Networking;
 using WeltaVan;
 using System;
+using Result = Chess2.Result;
 
 /// <summary>
 /// Local two-player match that alternates input mappings according to whose turn it is.
@@ -52,7 +53,7 @@ class CouchGame
             // The side to act is the one that gave up, and the loser is recorded as its opponent.
             // Value requires someone to be on move.
             var loserColor = game.Situation.ToAct().Value.Opponent();
-			var result = new Result(loserColor, Result.Reasons.GaveUp);
+			var result = new Result(loserColor, Result.Reasons.RESIGNATION);
             game.Situation.Matchup.Result = result;
             game.View.OnGameUpdated();
         };

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Chess2;
-using Chess2.CommunityExpress;
 using WeltaVan;
 
 public class Credits : GameScreen

@@ -1,8 +1,9 @@
 using System;
 using UnityEngine;
 using WeltaVan;
+using Event = UnityEngine.Event;
 
-public class CursorManager : LudemeBehavior
+public class CursorManager : VelrotoBehavior
 {
 	public class Cursor
 	{
@@ -54,7 +55,7 @@ public class CursorManager : LudemeBehavior
 		// Created lazily on the first assignment and kept across scene loads.
 		if (Instance == null)
 		{
-			LudemeObject cursorObj = new LudemeObject();
+			VelrotoObject cursorObj = new VelrotoObject();
 			Instance = cursorObj.gameObject.AddComponent<CursorManager>();
 			cursorObj.gameObject.name = "Cursor";
 			cursorObj.DontDestroyOnLoad();

@@ -1,9 +1,6 @@
 using UnityEngine;
 using WeltaVan;
 using System;
-using Communication;
-using Ludeme.Pages;
-using Ludeme.Notation.DL;
 
 /// <summary>
 /// Offer shown after a successful bluff call. All fields are static, so every instance shares one
@@ -44,7 +41,7 @@ internal class DuelBluffCalledOfferView : GameScreen
 		);
 		// White shows the light Acquire and dark Destroy art, any other colour the reverse, so
 		// exactly one variant of each button is visible.
-		var isWhite = player.Color == Chess2.Color.White;
+		var isWhite = player.Color == Chess2.Color.Light;
 		AcquireLight.SetActive(isWhite);
 		DestroyDark.SetActive(isWhite);
 		AcquireDark.SetActive(!isWhite);

@@ -1,13 +1,11 @@
 using UnityEngine;
 using WeltaVan;
-using Ludeme.Pages;
-using Ludeme.Notation.DL;
 using System;
 
 /// <summary>
 /// Base for offer screens answered with a true or false value.
 /// </summary>
-internal abstract class DuelOfferView : LudemeObject
+internal abstract class DuelOfferView : VelrotoObject
 {
 	public DuelOfferView (Action<bool> answer)
 	{

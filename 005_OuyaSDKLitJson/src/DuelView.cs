@@ -115,7 +115,7 @@ internal class DuelView : GameScreen
             ButtonBluff.gameObject.Component<BoxCollider>().enabled =
                 ButtonOne.gameObject.Component<BoxCollider>().enabled =
                 ButtonTwo.gameObject.Component<BoxCollider>().enabled = true;
-            Parent.transform.Animate("localPosition", PositionEnabled);
+            Parent.transform.Animate("localPosition", PositionEnabled, 0.4f);
         }
     }
 
@@ -129,7 +129,7 @@ internal class DuelView : GameScreen
             ButtonBluff.gameObject.Component<BoxCollider>().enabled =
                 ButtonOne.gameObject.Component<BoxCollider>().enabled =
                 ButtonTwo.gameObject.Component<BoxCollider>().enabled = false;
-            Parent.transform.Animate("localPosition", PositionDisabled);
+            Parent.transform.Animate("localPosition", PositionDisabled, 0.4f);
         }
     }
 }

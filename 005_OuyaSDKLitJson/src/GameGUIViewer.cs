@@ -11,7 +11,7 @@ using UnityEngine;
 /// It doesn't contain the wallpaper or the intro/outro screens,
 /// that's GameScene.cs
 /// </summary>
-public class GameGUIViewer : LudemeObject, GameViewer
+public class GameGUIViewer : VelrotoObject, GameViewer
 {
     protected readonly Game Game;
     public BoardView BoardView { get; protected set; }

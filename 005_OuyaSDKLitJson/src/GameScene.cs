@@ -100,12 +100,12 @@ public class GameScene : GameScreen, GameViewer
 
 		// The handlers read GameScreens.GameScene at press time, so they act on whichever scene
 		// was pushed last, not the one present at Initialize.
-		MenuButton = new Button(new LudemeWrapper(menuButtonGameObject), () =>
+		MenuButton = new Button(new VelrotoWrapper(menuButtonGameObject), () =>
 		{
 			GameScreens.GameScene.ResignSelect.What();
 		});
 
-		ResignButton = new Button(new LudemeWrapper(resignButtonGameObject), () =>
+		ResignButton = new Button(new VelrotoWrapper(resignButtonGameObject), () =>
 		{
 			GameScreens.GameScene.Resign();
 		});

@@ -32,7 +32,7 @@ public class MenuSceneScript : MonoBehaviour {
 	public static readonly Vector3 ControllerContextPosition = new Vector3(112, -853, -95);
 	private void SetupScene () {
 		// Pieces
-		GameObject.Find("Pieces").AddChildren();
+		Instances.AddChildren(GameObject.Find("Pieces"));
 
 		// Controller image
 		GameSceneScript.ControllerContext = new ControllerContext();

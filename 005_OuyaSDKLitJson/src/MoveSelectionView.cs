@@ -38,7 +38,7 @@ internal class MoveSelectionView : GameScreen
         if (Platforms.Current.Input().Pointy())
             AddComposition(new WarriorKingPointyView());
 
-        var parent = new LudemeObject();
+        var parent = new VelrotoObject();
         parent.Parent(Parent);
 
         // Move indicator

@@ -7,7 +7,7 @@ using UnityEngine;
 /// <summary>
 /// Board cursor that glows and reports each square change through Moved.
 /// </summary>
-internal class MoveViewCursor : LudemeObject
+internal class MoveViewCursor : VelrotoObject
 {
     public Square Position { get; protected set; }
     public Action<Square, Square> Moved;

@@ -70,7 +70,7 @@ public class OUYA
       parent.StartCoroutine(FetchForever());
     }
 
-    public void Fetch(Action fetcher, bool isIAP)
+    public void Fetch(Action fetcher, bool isIAP = true)
     {
       lock (Fetchers)
       {
@@ -224,7 +224,7 @@ public class OUYA
 
   public static void Setup(GameObject OuyaGameObject)
   {
-    LudemeObject.DontDestroyOnLoad(OuyaGameObject);
+    VelrotoObject.DontDestroyOnLoad(OuyaGameObject);
     OUYA.Server = new OUYA.ServerCls(OuyaGameObject);
     OuyaSDK.registerFetchGamerInfoListener(new OuyaGamerInfo());
     OuyaSDK.registerGetProductsListener(new OuyaProducts());

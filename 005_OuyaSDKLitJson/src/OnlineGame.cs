@@ -5,6 +5,7 @@ using WeltaVan;
 using Chess2.BaseClient;
 using UnityEngine;
 using Color = Chess2.Color;
+using Result = Chess2.Result;
 
 /// <summary>
 /// Joins a matched online game: fetches its info, joins and observes it, builds the scene, and
@@ -152,10 +153,10 @@ public class OnlineGame
 				}
 
 				GameScreens.ArmySelectScreen.PushSingle(
-					onArmySet: onArmySet,
-					mustSelect: !gameInfo.TimeControls.DisconnectOk,
-					backToMenu: backToMenu,
-					onArmyGuid: ourGuid
+					next: onArmySet,
+					timer: !gameInfo.TimeControls.DisconnectOk,
+					cancel: backToMenu,
+					preSelect: ourGuid
 				);
 			}
 		});
@@ -185,7 +186,7 @@ public class OnlineGame
 	}
 
 	/// <summary>
-	/// Only announced if army selection was still open; any other reason than LeftGame is reported
+	/// Only announced if army selection was still open; any other reason than DISCONNECT is reported
 	/// as a selection timeout.
 	/// </summary>
 	private void PrematureFinish(Result result)
@@ -196,7 +197,7 @@ public class OnlineGame
 			GameScreens.Sentinel.Find<ArmySelectScreen>().Pop();
 			string reason = "Players did not choose their armies in time";
 
-			if (result.Reason == Result.Reasons.LeftGame)
+			if (result.Reason == Result.Reasons.DISCONNECT)
 			{
 				reason = "Opponent disconnected";
 			}

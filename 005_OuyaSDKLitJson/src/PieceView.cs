@@ -9,10 +9,10 @@ using UnityEngine;
 /// Render the view of a chess piece.
 /// Actually two views - transparent or three dimensional
 /// </summary>
-internal class PieceView : LudemeObject
+internal class PieceView : VelrotoObject
 {
     public readonly Piece Model;
-    public readonly LudemeObject View;
+    public readonly VelrotoObject View;
 
     public enum Viewer { Traditional, Flat };
     List<Vector3> scales = new List<Vector3>(2);

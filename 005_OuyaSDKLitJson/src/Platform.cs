@@ -54,7 +54,7 @@ class PCInput : InputMappings
 	}
 }
 
-public class PCInputUpdater : LudemeObject
+public class PCInputUpdater : VelrotoObject
 {
 	public override void Update()
 	{
@@ -86,7 +86,7 @@ public class PCPlatform : Platform
 			Texture = Loader.Load<Texture2D>("MouseCursor"),
 			Hotspot = new Vector2(0, 0)
 		};
-		LudemeObject steamObj = new LudemeObject();
+		VelrotoObject steamObj = new VelrotoObject();
 		steamObj.gameObject.name = "Steam";
 		Steam = steamObj.gameObject.AddComponent<UnityCommunityExpress>();
 		steamObj.DontDestroyOnLoad();

@@ -16,7 +16,7 @@ public class PlayerView : VelrotoObject {
 	private static Vector3 Top, Bottom;
 	private static Vector3 Offset = new Vector3(0, 500, 0);
 	
-	public PlayerView(Player model, Situation situation, PlayerData givenPlayerData, string account, Chess2.Color viewFrom, TimeSpan maxTime, DisplayScheduler scheduler, Chess2.BaseClient.Client client) {
+	public PlayerView(Player model, Situation situation, PlayerData givenPlayerData, string account, Chess2.Color viewFrom, TimeSpan maxTime, DisplayScheduler scheduler, Chess2.BaseClient.Client client = null) {
 		var realSide = "Top";
 		Vector3 pos;
 		bool top = true;
@@ -62,7 +62,7 @@ public class PlayerView : VelrotoObject {
 	
 	private void UpdatePlayerData(Chess2.Networking.PlayerData data, Player model) {
 		// White gets a darker text shade (0.25 gray), black a lighter one (0.75).
-		float values = (model.Color == Chess2.Color.W) ? -0.25f : 0.25f;
+		float values = (model.Color == Chess2.Color.Light) ? -0.25f : 0.25f;
 		var color = new UnityEngine.Color(0.5f + values, 0.5f + values, 0.5f + values, 1.0f);
 		
 		new PortraitView(View, data);

@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using Chess2;
 using WeltaVan;
+using Lock = WeltaVan.Lock;
 
 /// <summary>
 /// Wraps a controller so calls from the game thread run while the main thread holds the locks.
@@ -58,6 +59,12 @@ public class SafeThreadedController : GameController {
 	
 	public override PromotionRank SelectPromotion(Square at) {
 		return Locked(() => BaseController.SelectPromotion(at));
+	}
+	
+	//======================================================================================
+	
+	public override CallBluffReward GetCallBluffReward() {
+		return Locked(() => BaseController.GetCallBluffReward());
 	}
 	
 	//======================================================================================

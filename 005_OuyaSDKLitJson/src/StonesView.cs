@@ -162,11 +162,11 @@ public class StonesView {
 		};
 	
 		if (top) {
-			Info = color == Color.W ? TopLight : TopDark;
+			Info = color == Color.Light ? TopLight : TopDark;
 			DisabledOffset = new Vector3(0, -124, -50);
 		}
 		else {
-			Info = color == Color.W ? BottomLight : BottomDark;
+			Info = color == Color.Light ? BottomLight : BottomDark;
 			DisabledOffset = new Vector3(0, 295, -50);
 			
 			// Pointer input uses a smaller offset for the bottom panel.

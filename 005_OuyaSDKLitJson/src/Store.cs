@@ -57,7 +57,7 @@ public class Store : GameScreen
 
       OUYA.PurchaseRecv.OnResponse(delegate(OuyaSDK.Product product)
       {
-        if(product.identifier.IsEntitlement())
+        if(ProductCheatSheet.IsEntitlement(product.identifier))
           OUYA.Server.Fetch(() => 
           {
             OuyaSDK.requestReceiptList();  
@@ -199,7 +199,7 @@ public class Store : GameScreen
 
       purchasedProducts.Add(receipt);
 
-      int crownDiff = (int)receipt.ProductID.Crowns();
+      int crownDiff = (int)ProductCheatSheet.Crowns(receipt.ProductID);
 
       ReportToServer(new List<OuyaReceipt>{ receipt }, crownDiff);
 

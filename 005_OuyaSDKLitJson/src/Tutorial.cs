@@ -32,7 +32,7 @@ public partial class Tutorial : GameScreen
     // View
     GameObject view = ReplaceView.Replace(Parent.transform.Child("MagestiesCourtBG").gameObject, MenuSceneScript.Envelope.Side.Parent.Child("MagestiesCourtBG").gameObject, true);
     Transform targetButton = view.transform.Child("WeltaVan.Button");
-    targetButton.RequiredComponent<LudemeObjectUpdater>().obj = new LudemeWrapper(targetButton.gameObject);
+    targetButton.RequiredComponent<VelrotoObjectUpdater>().obj = new VelrotoWrapper(targetButton.gameObject);
     // The button's updater is attached before the leftover child is destroyed, so it must stay in
     // this order.
     Destroy(view.transform.Child("WeltaVan.Button").gameObject, true);   // Remove leftover WeltaVan.Button!
@@ -51,7 +51,7 @@ public partial class Tutorial : GameScreen
   #region Push State
   public void Push()
   {
-	GameScreens.BackgroundRevealer.Reveal(this, new Vector2(4.5f, 0.7f), Chess2.Color.White, 1.1f);
+	GameScreens.BackgroundRevealer.Reveal(this, new Vector2(4.5f, 0.7f), Chess2.Color.Light, 1.1f);
   }
   #endregion
 
@@ -99,8 +99,8 @@ public partial class Tutorial : GameScreen
   {
     // The hook is swapped for a no-op before calling it, so a second ClosePage (here or from
     // RunAnims) never runs the same close twice.
-    var temp = WeltaVan.Tutorials.ClosePage;
-    WeltaVan.Tutorials.ClosePage = () => { };
+    var temp = Tutorials.ClosePage;
+    Tutorials.ClosePage = () => { };
     temp();
 
     ResetBoardView();
@@ -135,7 +135,7 @@ public partial class Tutorial : GameScreen
       .Post();
 
     //------------
-    Page.Contents.Component<TextMesh>().text = Highlights.HighlightRT(item.Text, "<size=26><color=black>", "</color></size>", "<b><color=#ff6a06ff>", "</color></b>");
+    Page.Contents.gameObject.Component<TextMesh>().text = Highlights.HighlightRT(item.Text, "<size=26><color=black>", "</color></size>", "<b><color=#ff6a06ff>", "</color></b>");
     Page.Header.Text = section.Title;
     // Shown one-based, e.g. item index 0 of 4 reads "1/4", and hidden for single-page sections.
     Page.Progress.Text = "{0}/{1}".FormatX(CurrentTutorialItemI + 1, section.Items.Count);
@@ -336,7 +336,7 @@ public partial class Tutorial : GameScreen
   private AudioSource SpokenWords;
   private Renderer OuyaController;
 
-  internal static LudemeObject AnimationParent = null;
+  internal static VelrotoObject AnimationParent = null;
 
   public static Transform PlayerViewParent;
   public static bool PlayingFirst = false;
@@ -348,7 +348,7 @@ public partial class Tutorial : GameScreen
     ClosePage();
 
     // Create parent to animations
-    AnimationParent = new LudemeObject();
+    AnimationParent = new VelrotoObject();
 
     // The position is completed with side to move, castling rights and move counters before
     // parsing; it is only used when Position is not null.
@@ -358,7 +358,7 @@ public partial class Tutorial : GameScreen
     {
       Tutorials.CurrentSituation = f2.ToSituation(RulesVersion.v20140725);
       Tutorials.CurrentSituation.Turn = new Turn();
-      Tutorials.CurrentBoardView = new BoardView(Tutorials.Scheduler, Tutorials.CurrentSituation, Chess2.Color.White);
+      Tutorials.CurrentBoardView = new BoardView(Tutorials.Scheduler, Tutorials.CurrentSituation, Chess2.Color.Light);
 
       // Set animation parent value to BoardView
       Tutorials.CurrentBoardView.Parent(AnimationParent, false);

@@ -29,11 +29,12 @@ namespace WeltaVan
             this.Add("date", cDateTime);
         }
 
-        public void Add(String key, object data)
+        public Analytic Add(String key, object data)
         {
             // Values are stored as strings ("null" for null) so ToString can cast every non-table
             // value to String; a duplicate key throws from Hashtable.Add.
             this.Data.Add(key, data == null ? "null" : data.ToString());
+            return this;
         }
 
         /// <summary>

@@ -6,10 +6,17 @@ namespace WeltaVan{
 
 		/// <summary>
 		/// Sizes the collider from the combined renderer bounds. This throws when the object is
-		/// inactive or has no enabled renderer.
+		/// inactive or has no enabled renderer. With alsoCallOnRightMouseDown, the right button's
+		/// press, drag and drop call the left button's handlers, as they are set at that time.
 		/// </summary>
-		public static GUIReceiver AddReceiver(GameObject gameObject, bool fixSpace = true){
-			return Button.AddReceiver(gameObject, gameObject.Bounds(), fixSpace);
+		public static GUIReceiver AddReceiver(GameObject gameObject, bool fixSpace = true, bool alsoCallOnRightMouseDown = false){
+			GUIReceiver receiver = Button.AddReceiver(gameObject, gameObject.Bounds(), fixSpace);
+			if(alsoCallOnRightMouseDown){
+				receiver.Right.OnDown = () => receiver.Cursor.OnDown();
+				receiver.Right.OnDrag = () => receiver.Cursor.OnDrag();
+				receiver.Right.OnDrop = (target) => receiver.Cursor.OnDrop(target);
+			}
+			return receiver;
 		}
 
 		private static GUIReceiver AddReceiver(GameObject gameObject, Bounds bounds, bool fixSpace){
