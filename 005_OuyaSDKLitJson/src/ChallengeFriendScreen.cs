@@ -42,6 +42,8 @@ public class ChallengeFriendScreen : GameScreen
     public Client Client
     {
         get { return _Client; }
+        // Set by CorrespondenceScreen for each session.
+        set { _Client = value; }
     }
 
     public System.Func<IEnumerable<CorrespondenceScreen.CorrespondenceGameData>> ActiveGames;

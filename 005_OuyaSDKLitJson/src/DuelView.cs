@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Chess2;
 using WeltaVan;
 using UnityEngine;
@@ -18,6 +19,39 @@ internal class DuelView : GameScreen
     static Button ButtonTwo;
     static GameObject[] LightStones;
     static GameObject[] DarkStones;
+
+
+    /// <summary>
+    /// Must run before any duel view is built, as GameScene.Initialize does for its buttons: it
+    /// records the panel's laid-out position as enabled, parks it 2 units up, out of view, and
+    /// makes each bid button fire the control whose text HookupButton shows on it.
+    /// </summary>
+    public static void Initialize()
+    {
+        Parent = GameObject.Find("DuelView");
+        PositionEnabled = Parent.transform.localPosition;
+        PositionDisabled = PositionEnabled + new Vector3(0, 2, 0);
+        Parent.transform.localPosition = PositionDisabled;
+
+        ButtonBluff = BidButton("Bluff", Controls.Select);
+        ButtonOne = BidButton("One", Controls.Cancel);
+        ButtonTwo = BidButton("Two", Controls.Other);
+
+        LightStones = Parent.transform.Child("StonesLight").Children().Select(t => t.gameObject).ToArray();
+        DarkStones = Parent.transform.Child("StonesDark").Children().Select(t => t.gameObject).ToArray();
+    }
+
+
+    /// <summary>
+    /// The button is made inside the named group, which holds the art and its "Menu" label; its
+    /// collider stays off until OnActive.
+    /// </summary>
+    static Button BidButton(string group, Controls.Control control)
+    {
+        var button = new Button(new VelrotoWrapper(Parent.transform.Child(group).gameObject), () => control.Trigger.Notify());
+        button.gameObject.Component<BoxCollider>().enabled = false;
+        return button;
+    }
 
 
     public DuelView(Duel offer, Player player, Situation situation, Action<Bid> answer)

@@ -15,6 +15,21 @@ class OuyaDuelOfferView : GameScreen
 	static Button DeclineButton;
 
 	/// <summary>
+	/// Must run before any offer view is built, as GameScene.Initialize does for its buttons: it
+	/// parks the panel at PositionDisabled and makes Accept fire Select and Decline fire Cancel,
+	/// the controls the context binds to the two answers.
+	/// </summary>
+	public static void Initialize()
+	{
+		Parent = GameObject.Find("DuelOffer");
+		Parent.transform.localPosition = PositionDisabled;
+		AcceptButton = new Button(new VelrotoWrapper(Parent.transform.Child("Accept").gameObject), () => Controls.Select.Trigger.Notify());
+		DeclineButton = new Button(new VelrotoWrapper(Parent.transform.Child("Decline").gameObject), () => Controls.Cancel.Trigger.Notify());
+		AcceptButton.gameObject.Component<BoxCollider>().enabled = false;
+		DeclineButton.gameObject.Component<BoxCollider>().enabled = false;
+	}
+
+	/// <summary>
 	/// Select answers true to accept the duel; Cancel answers false.
 	/// </summary>
 	public OuyaDuelOfferView(Duel model, Action<bool> answer)
