@@ -93,7 +93,7 @@ public class CorrespondenceScreen : GameScreen
     {
         if (client == null)
         {
-            NewsTicker.Add(new NewsTicker.NewsItem(NewsTicker.NewsType.ERROR, "Not connected to the server"), 6);
+            NewsTicker.Add(new NewsTicker.NewsItem(NewsTicker.NewsType.ERROR, "Not connected to the server"), 0);
             return;
         }
         GameScreens.MainMenu.OpenSide(this);

@@ -30,7 +30,7 @@ public class Lobby : GameScreen
 	{
 		if (client == null)
 		{
-			NewsTicker.Add(new NewsTicker.NewsItem(NewsTicker.NewsType.ERROR, "Not connected to the server"), 6);
+			NewsTicker.Add(new NewsTicker.NewsItem(NewsTicker.NewsType.ERROR, "Not connected to the server"), 0);
 			return;
 		}
 		Client = client;
@@ -58,7 +58,7 @@ public class Lobby : GameScreen
 		{
 			if (Queue != queue) return;
 			Queue = null;
-			NewsTicker.Add(new NewsTicker.NewsItem(NewsTicker.NewsType.ERROR, "Could not enter matchmaking"), 6);
+			NewsTicker.Add(new NewsTicker.NewsItem(NewsTicker.NewsType.ERROR, "Could not enter matchmaking"), 0);
 			PopSafe();
 		});
 	}
