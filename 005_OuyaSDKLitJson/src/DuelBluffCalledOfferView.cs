@@ -28,13 +28,13 @@ internal class DuelBluffCalledOfferView : GameScreen
 				Select = new ControllerContext.ContextValue() {
 					Text = "Gain Stone",
 					What = () => {
-						answer(Chess2.CallBluffReward.Acquire);
+						answer(Chess2.CallBluffReward.GainStone);
 					}
 				},
 				Cancel = new ControllerContext.ContextValue() {
 					Text = "Destroy Stone",
 					What = () => {
-						answer(Chess2.CallBluffReward.Destroy);
+						answer(Chess2.CallBluffReward.RemoveStone);
 					}
 				}
 			}

@@ -122,7 +122,7 @@ public class Store : GameScreen
       });
     }
 
-    Destroy(parent.Child("Redeem Code").gameObject);
+    parent.Child("Redeem Code").gameObject.Destroy();
     parent.gameObject.SetActive(false);
 
     Composition<MenuScreen>().UpdateItems(Items());

@@ -35,7 +35,7 @@ public partial class Tutorial : GameScreen
     targetButton.RequiredComponent<VelrotoObjectUpdater>().obj = new VelrotoWrapper(targetButton.gameObject);
     // The button's updater is attached before the leftover child is destroyed, so it must stay in
     // this order.
-    Destroy(view.transform.Child("WeltaVan.Button").gameObject, true);   // Remove leftover WeltaVan.Button!
+    view.transform.Child("WeltaVan.Button").gameObject.Destroy(true);   // Remove leftover WeltaVan.Button!
 
     AddComposition(new BackButton(Parent.transform, view.transform));
 

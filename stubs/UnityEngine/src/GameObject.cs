@@ -8,7 +8,8 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool activeSelf = true, persistent, asset;
+		public bool activeSelf { get; internal set; } = true;
+		internal bool persistent, asset;
 		readonly Transform t;
 
 		public GameObject() : this("New Game Object") { }
