@@ -18,6 +18,32 @@ internal class DuelBluffCalledOfferView : GameScreen
 	static GameObject AcquireLight;
 	static GameObject AcquireDark;
 
+	/// <summary>
+	/// Must run before any offer is built, as GameScene.Initialize does for its buttons: it records
+	/// the panel's laid-out position as enabled, parks it 2 units up, out of view, and makes Gain
+	/// fire Select and Destroy fire Cancel, the controls the context binds to the two rewards.
+	/// Each button holds its light and dark art, of which the constructor shows one.
+	/// </summary>
+	public static void Initialize()
+	{
+		Parent = GameObject.Find("BluffCalledOffer");
+		PositionEnabled = Parent.transform.localPosition;
+		PositionDisabled = PositionEnabled + new Vector3(0, 2, 0);
+		Parent.transform.localPosition = PositionDisabled;
+
+		var gain = Parent.transform.Child("Gain");
+		var destroy = Parent.transform.Child("Destroy");
+		AcquireLight = gain.Child("AcquireLight").gameObject;
+		AcquireDark = gain.Child("AcquireDark").gameObject;
+		DestroyLight = destroy.Child("DestroyLight").gameObject;
+		DestroyDark = destroy.Child("DestroyDark").gameObject;
+
+		GainButton = new Button(new VelrotoWrapper(gain.gameObject), () => Controls.Select.Trigger.Notify());
+		DestroyButton = new Button(new VelrotoWrapper(destroy.gameObject), () => Controls.Cancel.Trigger.Notify());
+		GainButton.gameObject.Component<BoxCollider>().enabled = false;
+		DestroyButton.gameObject.Component<BoxCollider>().enabled = false;
+	}
+
 	public DuelBluffCalledOfferView(Action<Chess2.CallBluffReward> answer, Chess2.Player player)
 	{
 		var contextScreen = new ContextScreen();
