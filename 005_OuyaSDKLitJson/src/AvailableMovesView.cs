@@ -10,12 +10,12 @@ public class AvailableMovesView : VelrotoObject {
 	/// </summary>
 	public AvailableMovesView(Situation model, Piece selectedPiece, Square selectedPieceAt) {
 		foreach (var move in model.Turn.LegalMoves(model, selectedPiece, selectedPieceAt)) {
-			switch (move.RepresentativeButton()) {
-			case Move.Button.Y:
+			switch ((MoveButton)move.RepresentativeButton()) {
+			case MoveButton.Y:
 				// At most one Y move is kept; a later one replaces an earlier one.
 				YMove = move;
 				break;
-			case Move.Button.X:
+			case MoveButton.X:
 				var rectangle = BoardView.AddBoardSprite("SquareSelect");
 				rectangle.Parent(this);
 				
@@ -25,7 +25,7 @@ public class AvailableMovesView : VelrotoObject {
 				
 				rectangle.gameObject.transform.Animate("localPosition", from, to, time, false);
 				break;
-			case Move.Button.B:
+			case MoveButton.B:
 				// B moves get no marker.
 				break;
 			default:

@@ -51,7 +51,7 @@ internal class MoveSelectionView : GameScreen
         // Get the King's passing move, if any
         foreach (var move in
             situation.Turn.LegalMoves(situation, situation.Position.GetPiece(kingSquare), kingSquare))
-            if (move.RepresentativeButton() == MoveButton.Pass)
+            if ((MoveButton)move.RepresentativeButton() == MoveButton.Pass)
             {
                 Action leavePass = () => SelectMove(move);
 
@@ -199,7 +199,7 @@ internal class MoveSelectionView : GameScreen
         if (move != null)
         {
             // Normal moves are labelled with their notation and special ones with their type name.
-            var description = move.RepresentativeButton() == MoveButton.Select
+            var description = (MoveButton)move.RepresentativeButton() == MoveButton.Select
                 ? move.Notation()
                 : move.GetType().Name;
             values.Select = new ControllerContext.ContextValue
@@ -263,7 +263,7 @@ internal class MoveSelectionView : GameScreen
     {
         var piece = SelectedPiece;
         foreach (var move in Model.Turn.LegalMoves(Model, piece, SelectedPieceAt))
-            if (move.RepresentativeButton() == MoveButton.Select)
+            if ((MoveButton)move.RepresentativeButton() == MoveButton.Select)
             {
                 var moveAt = move.RepresentativeSquare();
                 if (moveAt.Equals(at))

@@ -203,7 +203,7 @@ public class OnlineGame
 			}
 
 			var item = new NewsTicker.NewsItem(NewsTicker.NewsType.GAME_MESSAGE, reason);
-			// Shown in the ticker with duration 6.
+			// Shown in the ticker after a delay of 6 seconds.
 			NewsTicker.Add(item, 6);
 		}
 	}

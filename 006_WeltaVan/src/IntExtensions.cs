@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace WeltaVan
 {
     public static class IntExtensions
@@ -8,6 +10,14 @@ namespace WeltaVan
         public static bool ToBool(this int self)
         {
             return self != 0;
+        }
+
+        /// <summary>
+        /// 0 up to but not including self, as Sequences.Count: 3.Count() gives 0, 1, 2.
+        /// </summary>
+        public static IEnumerable<int> Count(this int self)
+        {
+            return Sequences.Count(self);
         }
     }
 }

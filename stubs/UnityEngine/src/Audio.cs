@@ -12,6 +12,7 @@ namespace UnityEngine
 		internal double? scheduled;
 
 		public AudioClip clip { get; set; }
+		public float volume { get; set; } = 1;
 		public void PlayScheduled(double time) { scheduled = time; }
 		public void Stop() { scheduled = null; }
 	}

@@ -30,6 +30,7 @@ namespace UnityEngine
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 		public static Vector3 one { get { return new Vector3(1, 1, 1); } }
 		internal static Vector3 forward { get { return new Vector3(0, 0, 1); } }
+		public float magnitude { get { return Mathf.Sqrt(x * x + y * y + z * z); } }
 
 		/// <summary>Multiplies this vector by another, component by component.</summary>
 		public void Scale(Vector3 by) { x *= by.x; y *= by.y; z *= by.z; }
