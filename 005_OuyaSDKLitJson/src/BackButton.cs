@@ -15,8 +15,10 @@ public sealed class BackButton : CompositionScreen {
 
 	public BackButton (Transform parent, Transform buttonSource) {
 		Button = buttonSource;
-		// The clickable area is made inside the art, so it moves with it.
-		new WeltaVan.Button(new VelrotoWrapper(buttonSource.gameObject), Back);
+		// The clickable area is the art itself, so it moves with it; screens that share the art
+		// share it, and only the active one of them goes back.
+		var receiver = buttonSource.GetComponent<GUIReceiver>() ?? WeltaVan.Button.AddReceiver(buttonSource.gameObject);
+		receiver.Cursor.OnClicked += Back;
 	}
 
 	/// <summary>

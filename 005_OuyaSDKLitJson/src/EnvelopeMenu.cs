@@ -29,6 +29,8 @@ public class EnvelopeMenu : VelrotoObject {
 			var button = new Button(view.Element.Bounds(), () => Run(index), () => SetSelection(index));
 			button.Parent(gameObject, false);
 			button.gameObject.layer = view.Element.layer;
+			// Named after its item, as the entry it covers.
+			button.gameObject.name = view.Element.name;
 		}
 		CurrentSelection = -1;
 		SetSelection(selection);

@@ -11,7 +11,10 @@ namespace WeltaVan
     public abstract class ScreenBase
     {
         protected string _Name;
-        public string Name { get { return _Name; } }
+        /// <summary>
+        /// The name given to the screen, else its type's.
+        /// </summary>
+        public string Name { get { return _Name ?? GetType().Name; } }
 
         private readonly List<ScreenBase> Compositions = new List<ScreenBase>();
         /// <summary>

@@ -15,7 +15,7 @@ namespace CommunityExpressNS
 	public class UnityCommunityExpress : MonoBehaviour
 	{
 		/// <summary>Where the remote storage keeps its files; settable before the component is added.</summary>
-		public static string StorageFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Chess2");
+		public static string StorageFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "Chess2");
 
 		public RemoteStorage RemoteStorage { get; private set; }
 		public Achievements UserAchievements { get; private set; }

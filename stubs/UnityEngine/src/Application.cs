@@ -20,7 +20,7 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 		/// <summary>The user's own folder for the game's files, kept between runs; the host may point it elsewhere.</summary>
-		public static string persistentDataPath { get; set; } = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Chess2");
+		public static string persistentDataPath { get; set; } = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "Chess2");
 
 		/// <summary>The level is loaded at the end of the current frame.</summary>
 		public static AsyncOperation LoadLevelAsync(string name) { return Queue(name, false); }

@@ -9,7 +9,7 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> components = new List<Component>();
 		public bool activeSelf { get; internal set; } = true;
-		internal bool persistent, asset;
+		internal bool persistent, asset, blank;
 		readonly Transform t;
 
 		public GameObject() : this("New Game Object") { }
@@ -30,13 +30,25 @@ namespace UnityEngine
 		}
 
 		/// <summary>
+		/// Stands in for missing art: an object with a renderer, and so with bounds. A script that
+		/// sits on a part of the art (one that requires a component, as a text script needs its
+		/// TextMesh) is there, with that part, once the code asks for it.
+		/// </summary>
+		internal static GameObject Blank(string name, bool asset)
+		{
+			var made = new GameObject(name, asset) { blank = true };
+			made.AddComponent<MeshRenderer>();
+			return made;
+		}
+
+		/// <summary>
 		/// The first active object of that name, or of that path of names ("A/B"). Scenes are not
 		/// written, so when none exists a blank object of that name is made.
 		/// </summary>
 		public static GameObject Find(string name)
 		{
 			var parts = name.Trim('/').Split(new[] { '/' }, 2);
-			var found = Engine.objects.FirstOrDefault(o => o.name == parts[0] && o.activeInHierarchy) ?? new GameObject(parts[0]);
+			var found = Engine.objects.FirstOrDefault(o => o.name == parts[0] && o.activeInHierarchy) ?? Blank(parts[0], false);
 			return parts.Length == 1 ? found : found.transform.Find(parts[1]).gameObject;
 		}
 
@@ -73,7 +85,7 @@ namespace UnityEngine
 			if (c is Behaviour && !asset) Engine.behaviours.Add((Behaviour)c);
 		}
 
-		internal Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
+		internal Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType) ?? (blank && typeof(MonoBehaviour).IsAssignableFrom(type) && type.IsDefined(typeof(RequireComponent), true) ? AddComponent(type) : null); }
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
 		public T[] GetComponents<T>() where T : Component { return components.OfType<T>().ToArray(); }
 

@@ -29,7 +29,7 @@ namespace UnityEngine
 
 		static GameObject CopyTree(GameObject from, Transform parent, Dictionary<Object, Object> map)
 		{
-			var to = new GameObject(from.name, false) { activeSelf = from.activeSelf, layer = from.layer };
+			var to = new GameObject(from.name, false) { activeSelf = from.activeSelf, layer = from.layer, blank = from.blank };
 			map[from] = to;
 			map[from.transform] = to.transform;
 			to.transform.SetParent(parent);

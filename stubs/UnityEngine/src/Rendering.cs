@@ -107,7 +107,8 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		Material shared;
+		/// <summary>Art is not loaded, so a renderer starts with a blank material.</summary>
+		Material shared = new Material(Shader.Find("Diffuse"));
 		[NonSerialized] bool owned;
 
 		public bool enabled { get; set; } = true;

@@ -18,7 +18,7 @@ namespace UnityEngine
 			if (!loaded.TryGetValue(key, out asset))
 			{
 				var name = path.Substring(path.LastIndexOf('/') + 1);
-				asset = type == typeof(GameObject) ? new GameObject(name, true) : (Object)Activator.CreateInstance(type, true);
+				asset = type == typeof(GameObject) ? GameObject.Blank(name, true) : (Object)Activator.CreateInstance(type, true);
 				asset.name = name;
 				loaded[key] = asset;
 			}

@@ -6,6 +6,7 @@ namespace UnityEngine
 	public struct Resolution
 	{
 		public int width, height;
+		public override string ToString() { return width + " x " + height; }
 	}
 
 	public static class Screen

@@ -67,7 +67,7 @@ namespace UnityEngine
 				var next = at.children.Find(c => c.name == part);
 				if (next == null)
 				{
-					next = new GameObject(part, gameObject.asset).transform;
+					next = GameObject.Blank(part, gameObject.asset).transform;
 					next.SetParent(at);
 				}
 				at = next;
