@@ -41,7 +41,7 @@ static class Program
 		int frames;
 		KeyCode key;
 		if (words[0] == "look")
-			foreach (var text in Engine.All<TextMesh>()) Console.WriteLine("{0}: {1}", text.name, text.text);
+			Look();
 		else if (words[0] == "wait" && words.Length == 2 && int.TryParse(words[1], out frames))
 			Run(frames);
 		else if (words[0] == "click" && words.Length == 2)
@@ -57,10 +57,38 @@ static class Program
 			Console.WriteLine("not understood: {0}", string.Join(" ", words));
 	}
 
-	/// <summary>The clickable area of the object of that name is the one on it or under it.</summary>
+	/// <summary>
+	/// The name and text of each active text; then, seen from above, the texture of each drawn
+	/// thing that stands on a clickable area lying flat (a piece or a mark on a square), by the
+	/// area's name.
+	/// </summary>
+	static void Look()
+	{
+		foreach (var text in Engine.All<TextMesh>()) Console.WriteLine("{0}: {1}", text.name, text.text);
+		foreach (var area in Engine.All<BoxCollider>().Where(a => a.enabled && a.size.x > 0 && a.size.y == 0))
+			foreach (var art in Engine.All<Renderer>().Where(r => r.enabled && r.sharedMaterial.mainTexture != null))
+			{
+				var at = area.transform.InverseTransformPoint(art.transform.position) - area.center;
+				if (Mathf.Abs(at.x) <= area.size.x / 2 && Mathf.Abs(at.z) <= area.size.z / 2)
+					Console.WriteLine("{0}: {1}", area.name, art.sharedMaterial.mainTexture.name);
+			}
+	}
+
+	/// <summary>
+	/// The clickable area of the object of that name, or that path of names ("A/B"), is the one on
+	/// it, else the first one under it.
+	/// </summary>
 	static void Click(string name)
 	{
-		var target = Engine.All<GUIReceiver>().FirstOrDefault(r => Path(r.transform).Any(t => t.name == name));
+		var parts = name.Split('/');
+		Func<Transform, bool> named = t =>
+		{
+			for (int i = parts.Length - 1; i >= 0; i--, t = t.parent)
+				if (t == null || t.name != parts[i]) return false;
+			return true;
+		};
+		var receivers = Engine.All<GUIReceiver>();
+		var target = receivers.FirstOrDefault(r => named(r.transform)) ?? receivers.FirstOrDefault(r => Path(r.transform).Any(named));
 		if (target == null)
 		{
 			Console.WriteLine("nothing to click named {0}", name);

@@ -22,9 +22,10 @@ public sealed class BackButton : CompositionScreen {
 	}
 
 	/// <summary>
-	/// Only the active screen goes back; the button of a covered screen does nothing.
+	/// Only the active screen goes back; the button of a covered screen, or of one not on the
+	/// stack, does nothing.
 	/// </summary>
 	void Back () {
-		if (Parent().IsActive()) Controls.Cancel.Trigger.Notify();
+		if (Parent().Back != null && Parent().IsActive()) Controls.Cancel.Trigger.Notify();
 	}
 }

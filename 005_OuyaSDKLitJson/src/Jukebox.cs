@@ -5,6 +5,7 @@ using WeltaVan;
 /// The background music, on the scene's "Music" object: plays that object's clip and keeps it at
 /// volume, from 0 (silent) to 100 (full).
 /// </summary>
+[RequireComponent(typeof(AudioSource))]
 public class Jukebox : VelrotoBehavior
 {
 	public float volume = 100;

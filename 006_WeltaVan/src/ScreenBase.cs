@@ -5,8 +5,9 @@ namespace WeltaVan
 {
     /// <summary>
     /// Named screen with the lifecycle hooks that GameScreen drives. Each _OnX dispatcher runs
-    /// the matching OnX, which subclasses override, then forwards the event to the compositions:
-    /// the parts added with AddComposition, in the order they were added.
+    /// the matching OnX, which subclasses override; the base OnX forwards the event to the
+    /// compositions (the parts added with AddComposition, in the order they were added), so the
+    /// parts get it where an override calls base.
     /// </summary>
     public abstract class ScreenBase
     {
@@ -22,19 +23,19 @@ namespace WeltaVan
         /// </summary>
         private ScreenBase Host;
 
-        protected internal void _OnActive()   { OnActive();   foreach (var c in Compositions) c._OnActive(); }
-        protected internal void _OnInactive() { OnInactive(); foreach (var c in Compositions) c._OnInactive(); }
-        protected internal void _OnShown()    { OnShown();    foreach (var c in Compositions) c._OnShown(); }
-        protected internal void _OnHidden()   { OnHidden();   foreach (var c in Compositions) c._OnHidden(); }
-        protected internal void _OnAdded()    { OnAdded();    foreach (var c in Compositions) c._OnAdded(); }
-        protected internal void _OnRemoved()  { OnRemoved();  foreach (var c in Compositions) c._OnRemoved(); }
+        protected internal void _OnActive()   { OnActive(); }
+        protected internal void _OnInactive() { OnInactive(); }
+        protected internal void _OnShown()    { OnShown(); }
+        protected internal void _OnHidden()   { OnHidden(); }
+        protected internal void _OnAdded()    { OnAdded(); }
+        protected internal void _OnRemoved()  { OnRemoved(); }
 
-        protected virtual void OnActive()   { }
-        protected virtual void OnInactive() { }
-        protected virtual void OnShown()    { }
-        protected virtual void OnHidden()   { }
-        protected virtual void OnAdded()    { }
-        protected virtual void OnRemoved()  { }
+        protected virtual void OnActive()   { foreach (var c in Compositions) c._OnActive(); }
+        protected virtual void OnInactive() { foreach (var c in Compositions) c._OnInactive(); }
+        protected virtual void OnShown()    { foreach (var c in Compositions) c._OnShown(); }
+        protected virtual void OnHidden()   { foreach (var c in Compositions) c._OnHidden(); }
+        protected virtual void OnAdded()    { foreach (var c in Compositions) c._OnAdded(); }
+        protected virtual void OnRemoved()  { foreach (var c in Compositions) c._OnRemoved(); }
 
         /// <summary>
         /// Public, so a helper can compose parts into a screen it is given. The part then gets
