@@ -66,6 +66,8 @@ public class ChallengeFriendScreen : GameScreen
         OpponentInput.InactiveString = "Type opponent's name...";
         // Name input starts disabled and is enabled only between OnActive and OnInactive.
         OpponentInput.enabled = false;
+        // Each change of the typed name lists the users whose names hold it.
+        OpponentInput.TextChanged.AddObserver(text => Client.ListUsers(text).OnResponse(UpdateMenu));
 
         // MenuItems Setup
         MenuItems = MenuItemNames.Select(

@@ -46,10 +46,10 @@ public class OnlineGame
 				return;
 			}
 
-			// Light only when our account is the dark account in the info; every other case is
+			// Light only when our account is the light account in the info; every other case is
 			// treated as Dark.
 			OurColor = Color.Dark;
-			if (gameInfo.DarkAccount == Client.AccountId)
+			if (gameInfo.LightAccount == Client.AccountId)
 			{
 				OurColor = Color.Light;
 			}
@@ -191,10 +191,10 @@ public class OnlineGame
 	/// </summary>
 	private void PrematureFinish(Result result)
 	{
-		var armySelectScreen = GameScreens.Sentinel.Find<ArmySelectScreen>();
+		var armySelectScreen = GameScreens.ArmySentinel.Find<ArmySelectScreen>();
 		if (armySelectScreen != null)
 		{
-			GameScreens.Sentinel.Find<ArmySelectScreen>().Pop();
+			GameScreens.ArmySentinel.Find<ArmySelectScreen>().Pop();
 			string reason = "Players did not choose their armies in time";
 
 			if (result.Reason == Result.Reasons.DISCONNECT)
@@ -203,8 +203,8 @@ public class OnlineGame
 			}
 
 			var item = new NewsTicker.NewsItem(NewsTicker.NewsType.GAME_MESSAGE, reason);
-			// Shown in the ticker after a delay of 6 seconds.
-			NewsTicker.Add(item, 6);
+			// Shown in the ticker at once, for its six seconds.
+			NewsTicker.Add(item, 0);
 		}
 	}
 }

@@ -1,7 +1,8 @@
 // Stands in for the Steam wrapper (UnityCommunityExpress, namespace CommunityExpressNS), which no
 // registry serves. Only the members 005_OuyaSDKLitJson calls, written from those callers: the remote
 // storage keeps real files in a folder of the user's own, so settings last between runs; achievements
-// record what is unlocked; the signed-in user is this machine's user.
+// record what is unlocked; the signed-in user is this machine's user, or the CHESS2_STEAM_USER
+// environment variable's name, so that two programs on one machine are two users.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,8 +15,10 @@ namespace CommunityExpressNS
 	/// <summary>The component the game adds to its persistent "Steam" object.</summary>
 	public class UnityCommunityExpress : MonoBehaviour
 	{
-		/// <summary>Where the remote storage keeps its files; settable before the component is added.</summary>
-		public static string StorageFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "Chess2");
+		static readonly string UserName = Environment.GetEnvironmentVariable("CHESS2_STEAM_USER");
+
+		/// <summary>Where the remote storage keeps its files (one folder per named user); settable before the component is added.</summary>
+		public static string StorageFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), UserName == null ? "Chess2" : "Chess2-" + UserName);
 
 		public RemoteStorage RemoteStorage { get; private set; }
 		public Achievements UserAchievements { get; private set; }
@@ -25,7 +28,7 @@ namespace CommunityExpressNS
 		{
 			RemoteStorage = new RemoteStorage(StorageFolder);
 			UserAchievements = new Achievements();
-			User = new User(Environment.UserName);
+			User = new User(UserName ?? Environment.UserName);
 		}
 	}
 
@@ -94,13 +97,13 @@ namespace CommunityExpressNS
 			lock (Known) Known.UnionWith(ids);
 		}
 
-		/// <summary>Records the achievement as unlocked (kept at once, stored or not); false for an id not in the list.</summary>
+		/// <summary>Records the achievement as unlocked (kept at once, stored or not), writing a line the first time; false for an id not in the list.</summary>
 		public bool UnlockAchievement(string id, bool store)
 		{
 			lock (Known)
 			{
 				if (!Known.Contains(id)) return false;
-				Unlocked.Add(id);
+				if (Unlocked.Add(id)) Console.WriteLine("steam.achievement " + id);
 				return true;
 			}
 		}

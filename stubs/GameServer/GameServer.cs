@@ -311,7 +311,15 @@ namespace Chess2.StandIn
                     return account.Data;
                 }
                 case Operations.GetGameInfo:
-                    return Find((string)request).Info;
+                {
+                    // Before the start a player is told only their own army, so nobody answers the other's pick.
+                    var game = Find((string)request);
+                    if (game.Updates.Count > 0) return game.Info;
+                    var info = game.Info.ToBytes().To<GameInfo>();
+                    if (Me(state).Id != info.LightAccount) info.LightArmy = null;
+                    if (Me(state).Id != info.DarkAccount) info.DarkArmy = null;
+                    return info;
+                }
                 case Operations.ListUsers:
                     return Accounts.Values
                         .Where(a => a.Data.Username.IndexOf((string)request, StringComparison.OrdinalIgnoreCase) >= 0)
