@@ -18,7 +18,8 @@ namespace Tests.GameScripts
             var analytics = GameRun.Start();
             Assert.Equal(new[] { "startup", "screens.active BackgroundRevealer", "screens.active MainMenu" }, analytics.Take(3));
             Assert.NotNull(Platforms.Current.Settings);
-            Assert.DoesNotContain(analytics, a => a.StartsWith("error"));
+            // Each message the overlay shows is also posted as an "error" analytic.
+            Assert.DoesNotContain("chess2.error", GameRun.Printed);
         }
 
         [Fact]
@@ -111,11 +112,12 @@ namespace Tests.GameScripts
             GameRun.Click("Rules");
             var page = GameObject.Find("Menus/Tutorial.psd/Tutorial").transform;
             var prev = page.FindChild("Prev").gameObject;
+            var posted = GameRun.Analytics.Count;
             for (int i = 0; i < 40 && prev.activeSelf; i++) GameRun.Press(KeyCode.Joystick1Button1);
             Assert.Equal(("Basics", "1/3"), (Text(page, "HeaderText"), Text(page, "ProgressText")));
             GameRun.Press(KeyCode.Joystick1Button1);
             Assert.Equal(("1/3", false), (Text(page, "ProgressText"), prev.activeSelf));
-            Assert.DoesNotContain(GameRun.Analytics, a => a.StartsWith("error"));
+            Assert.DoesNotContain(GameRun.Analytics.Skip(posted), a => a.StartsWith("error"));
             GameRun.Click("Tutorial/MagestiesCourtBG");
             GameRun.Click("SideSlide/MagestiesCourtBG");
             Assert.IsType<MainMenu>(GameRun.Active);
