@@ -18,6 +18,10 @@ static class Program
 		Engine.AddScene("Startup", typeof(Startup));
 		Engine.AddScene("Loader", typeof(LoaderSceneScript));
 		Engine.AddScene("Menus", typeof(MenuSceneScript), typeof(CameraRotator), typeof(AspectRatioEnforcer), typeof(GUIManager));
+		// The Menus scene's cameras stand under RotateFix/Rotator/Default; scenes are not written,
+		// so the host puts one there, kept across loads.
+		UnityEngine.Object.DontDestroyOnLoad(GameObject.Find("RotateFix"));
+		new GameObject("Camera", typeof(Camera)).transform.parent = GameObject.Find("RotateFix/Rotator/Default").transform;
 		Application.LoadLevelAsync("Startup");
 
 		var lines = new BlockingCollection<string>();

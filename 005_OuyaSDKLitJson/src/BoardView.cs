@@ -121,7 +121,10 @@ public class BoardView : VelrotoObject
 		var item = new ScheduledItem();
 		item.Play = () =>
 		{
-			var view = Pieces[piece];
+			PieceView view;
+			// A capture held up by a duel is reported at its end, when the check after the step
+			// that made it has already taken the piece off.
+			if (!Pieces.TryGetValue(piece, out view)) return 0;
 			Pieces.Remove(piece);
 			if (Scheduler.Instant)
 			{

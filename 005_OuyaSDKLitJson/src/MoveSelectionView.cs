@@ -143,6 +143,8 @@ internal class MoveSelectionView : GameScreen
                     SelectSquare(square), forward(square));
                 BoardView.MoveTo(button, square);
                 button.Parent(Parent);
+                // Named after its square, as a pointer over the board finds it.
+                button.gameObject.name = square.Notation();
             }
         }
     }

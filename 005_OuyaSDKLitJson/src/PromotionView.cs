@@ -54,6 +54,8 @@ internal class PromotionView : GameScreen
             var button = new Button(new Bounds(new Vector3(0, 0, 0), new Vector3(4.75f, 0, 4.75f)),
                 () => Answer(rank));
             Place(button, square);
+            // Named after its choice, as a pointer over it finds it.
+            button.gameObject.name = rank.ToString();
         }
 
         Cursor = new MoveViewCursor(Squares[0], "Cursor", 1f);

@@ -115,10 +115,11 @@ public class SafeThreadedController : GameController {
 				throw;
 			}
 			finally {
-				// Releasing both locks lets the routine stop and the main thread continue.
+				// Releasing the locks it holds lets the routine stop and the main thread continue;
+				// a wait interrupted by the cleanup leaves it holding neither.
 				exit.Value = true;
-				preventStarvation.Exit();
-				preventRaces.Exit();
+				if (Monitor.IsEntered(preventStarvation)) preventStarvation.Exit();
+				if (Monitor.IsEntered(preventRaces)) preventRaces.Exit();
 			}
 		});
 		

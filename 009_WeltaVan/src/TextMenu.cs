@@ -45,6 +45,8 @@ namespace WeltaVan{
 					fixSpace:false
 				);
 				button.Parent(this.gameObject, false);
+				// Named after the item it covers.
+				button.gameObject.name = option.View().name;
 
 				// shift down for the next option
 				yCurrent -= yOffset;

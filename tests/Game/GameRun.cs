@@ -35,6 +35,9 @@ namespace Tests.GameScripts
             Engine.AddScene("Startup", typeof(Startup));
             Engine.AddScene("Loader", typeof(LoaderSceneScript));
             Engine.AddScene("Menus", typeof(MenuSceneScript), typeof(CameraRotator), typeof(AspectRatioEnforcer), typeof(GUIManager));
+            // As the example host does: the Menus scene's camera under RotateFix/Rotator/Default.
+            UnityEngine.Object.DontDestroyOnLoad(GameObject.Find("RotateFix"));
+            new GameObject("Camera", typeof(Camera)).transform.parent = GameObject.Find("RotateFix/Rotator/Default").transform;
             Application.LoadLevelAsync("Startup");
             Engine.RunFrames(5);
             Console.SetOut(console);

@@ -32,7 +32,7 @@ namespace UnityEngine
 		/// <summary>
 		/// Stands in for missing art: an object with a renderer, and so with bounds. A script that
 		/// sits on a part of the art (one that requires a component, as a text script needs its
-		/// TextMesh) is there, with that part, once the code asks for it.
+		/// TextMesh), or the art's mesh filter, is there, with that part, once the code asks for it.
 		/// </summary>
 		internal static GameObject Blank(string name, bool asset)
 		{
@@ -85,7 +85,7 @@ namespace UnityEngine
 			if (c is Behaviour && !asset) Engine.behaviours.Add((Behaviour)c);
 		}
 
-		internal Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType) ?? (blank && typeof(MonoBehaviour).IsAssignableFrom(type) && type.IsDefined(typeof(RequireComponent), true) ? AddComponent(type) : null); }
+		internal Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType) ?? (blank && (type == typeof(MeshFilter) || typeof(MonoBehaviour).IsAssignableFrom(type) && type.IsDefined(typeof(RequireComponent), true)) ? AddComponent(type) : null); }
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
 		public T[] GetComponents<T>() where T : Component { return components.OfType<T>().ToArray(); }
 

@@ -89,7 +89,8 @@ namespace UnityEngine
 
 	public class MeshFilter : Component
 	{
-		Mesh shared;
+		/// <summary>Art is not loaded, so a filter starts with a blank mesh.</summary>
+		Mesh shared = new Mesh();
 		[NonSerialized] bool owned;
 
 		/// <summary>Reading gives this filter its own copy of a shared mesh first.</summary>

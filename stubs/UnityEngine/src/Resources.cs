@@ -21,6 +21,9 @@ namespace UnityEngine
 				asset = type == typeof(GameObject) ? GameObject.Blank(name, true) : (Object)Activator.CreateInstance(type, true);
 				asset.name = name;
 				loaded[key] = asset;
+				// Blank art is drawn with a blank texture of its own name.
+				var art = asset as GameObject;
+				if (art != null) art.renderer.sharedMaterial.mainTexture = (Texture)Load(path, typeof(Texture2D));
 			}
 			return asset;
 		}
