@@ -229,7 +229,9 @@ namespace Chess2
             }
             toAct(clock =>
             {
-                clock.Stop(undo);
+                // A result from outside (an online game's server) may have stopped it while the
+                // step waited for its choice.
+                if (clock.IsRunning()) clock.Stop(undo);
             });
 
             View.OnBoardUpdated();

@@ -19,7 +19,7 @@ namespace Tests.GameScripts
     {
         public static readonly List<string> Analytics = new List<string>();
         public static string Printed, Storage;
-        static GameServer Server;
+        public static GameServer Server;
 
         /// <summary>Starts the game on the first call; gives the analytics posted so far.</summary>
         public static List<string> Start()
