@@ -1,7 +1,8 @@
 // Does the engine's part of running the game, on the engine stand-in: it knows which scripts each
 // scene starts, loads "Startup" and runs frames until standard input ends. Each input line is one
 // of: a key name (Return, ...), pressed for one frame; "click NAME", the pointer over the object of
-// that name and a click; "look", the name and text of each active text; "wait N", N frames.
+// that name and a click; "type TEXT", the text typed; "look", the name and text of each active
+// text; "wait N", N frames.
 // It prints what the log records.
 using System;
 using System.Collections.Concurrent;
@@ -50,6 +51,11 @@ static class Program
 			Run(frames);
 		else if (words[0] == "click" && words.Length == 2)
 			Click(words[1]);
+		else if (words[0] == "type" && words.Length == 2)
+		{
+			Input.Type(words[1]);
+			Run(1);
+		}
 		else if (Enum.TryParse(words[0], out key) && Enum.IsDefined(key))
 		{
 			Input.SetKey(key, true);

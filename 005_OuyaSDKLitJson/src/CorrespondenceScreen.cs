@@ -151,6 +151,9 @@ public class CorrespondenceScreen : GameScreen
                 game.OpponentName ?? "...", game.YourTurn ? "Your turn" : "Their turn");
             items.Add(row.Element.name, () =>
             {
+                // The list closes first, as the lobby does, so that its entries, rebuilt on each
+                // update, do not take the controls from the army choice.
+                PopSafe();
                 IRequest<Chess2.Game> observeGame;
                 new OnlineGame(new MatchMade { GameID = game.GameId, OpponentId = game.OpponentId }, out observeGame, Client);
             });
