@@ -11,19 +11,12 @@ using System.Threading;
 using UnityEngine;
 using WeltaVan;
 
-static class Program
+public static class Program
 {
 	static void Main()
 	{
 		Logger.OnLog += Console.WriteLine;
-		Engine.AddScene("Startup", typeof(Startup));
-		Engine.AddScene("Loader", typeof(LoaderSceneScript));
-		Engine.AddScene("Menus", typeof(MenuSceneScript), typeof(CameraRotator), typeof(AspectRatioEnforcer), typeof(GUIManager));
-		// The Menus scene's cameras stand under RotateFix/Rotator/Default; scenes are not written,
-		// so the host puts one there, kept across loads.
-		UnityEngine.Object.DontDestroyOnLoad(GameObject.Find("RotateFix"));
-		new GameObject("Camera", typeof(Camera)).transform.parent = GameObject.Find("RotateFix/Rotator/Default").transform;
-		Application.LoadLevelAsync("Startup");
+		Start();
 
 		var lines = new BlockingCollection<string>();
 		new Thread(() =>
@@ -41,7 +34,22 @@ static class Program
 		}
 	}
 
-	static void Do(string[] words)
+	/// <summary>
+	/// The scenes and their scripts, then "Startup" loaded.
+	/// </summary>
+	public static void Start()
+	{
+		Engine.AddScene("Startup", typeof(Startup));
+		Engine.AddScene("Loader", typeof(LoaderSceneScript));
+		Engine.AddScene("Menus", typeof(MenuSceneScript), typeof(CameraRotator), typeof(AspectRatioEnforcer), typeof(GUIManager));
+		// The Menus scene's cameras stand under RotateFix/Rotator/Default; scenes are not written,
+		// so the host puts one there, kept across loads.
+		UnityEngine.Object.DontDestroyOnLoad(GameObject.Find("RotateFix"));
+		new GameObject("Camera", typeof(Camera)).transform.parent = GameObject.Find("RotateFix/Rotator/Default").transform;
+		Application.LoadLevelAsync("Startup");
+	}
+
+	public static void Do(string[] words)
 	{
 		int frames;
 		KeyCode key;

@@ -32,13 +32,7 @@ namespace Tests.GameScripts
             var console = Console.Out;
             var printed = new StringWriter();
             Console.SetOut(printed);
-            Engine.AddScene("Startup", typeof(Startup));
-            Engine.AddScene("Loader", typeof(LoaderSceneScript));
-            Engine.AddScene("Menus", typeof(MenuSceneScript), typeof(CameraRotator), typeof(AspectRatioEnforcer), typeof(GUIManager));
-            // As the example host does: the Menus scene's camera under RotateFix/Rotator/Default.
-            UnityEngine.Object.DontDestroyOnLoad(GameObject.Find("RotateFix"));
-            new GameObject("Camera", typeof(Camera)).transform.parent = GameObject.Find("RotateFix/Rotator/Default").transform;
-            Application.LoadLevelAsync("Startup");
+            Program.Start();
             Engine.RunFrames(5);
             Console.SetOut(console);
             Printed = printed.ToString();
@@ -60,28 +54,13 @@ namespace Tests.GameScripts
         /// <summary>The key held for one frame, then let go.</summary>
         public static void Press(KeyCode key)
         {
-            Input.SetKey(key, true);
-            Engine.Frame();
-            Input.SetKey(key, false);
-            Engine.Frame();
+            Program.Do(new[] { key.ToString() });
         }
 
         /// <summary>The pointer over the clickable area whose path of names ends with this one ("A/B"), and a click.</summary>
         public static void Click(string path)
         {
-            var names = path.Split('/');
-            Physics.UnderPointer = Engine.All<GUIReceiver>().First(r => EndsWith(r.transform, names)).gameObject;
-            Input.SetMouseButton(0, true);
-            Engine.Frame();
-            Input.SetMouseButton(0, false);
-            Engine.Frame();
-        }
-
-        static bool EndsWith(Transform t, string[] names)
-        {
-            for (int i = names.Length - 1; i >= 0; i--, t = t.parent)
-                if (t == null || t.name != names[i]) return false;
-            return true;
+            Program.Do(new[] { "click", path });
         }
     }
 }
