@@ -105,10 +105,9 @@ public class GameScene : GameScreen, GameViewer
 			GameScreens.GameScene.ResignSelect.What();
 		});
 
-		// The resign button asks first: it opens the resign screen, whose Resign resigns.
 		ResignButton = new Button(new VelrotoWrapper(resignButtonGameObject), () =>
 		{
-			GameScreens.GameScene.StartResign();
+			GameScreens.GameScene.Resign();
 		});
 	}
 

@@ -1,8 +1,7 @@
 // Stands in for the Ouya console SDK (its static class OuyaSDK), which no registry serves. Only the
 // members 005_OuyaSDKLitJson calls, written from those callers: a plain device and its store. Game
 // data is kept per key for the run; each request is answered at once to the listener registered for
-// it. Nothing is paid: the receipt list is empty and a purchase fails, unless a test's own call
-// (MarkPaid) has marked the product paid.
+// it. Nothing is paid: the receipt list is empty and a purchase fails.
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
@@ -67,12 +66,10 @@ public static class OuyaSDK
 
 	static readonly object Sync = new object();
 	static readonly Dictionary<string, string> GameData = new Dictionary<string, string>();
-	static readonly List<Receipt> Receipts = new List<Receipt>();
 	static IFetchGamerInfoListener GamerInfoListener;
 	static IGetProductsListener ProductsListener;
 	static IGetReceiptsListener ReceiptsListener;
 	static IPurchaseListener PurchaseListener;
-	static IPauseListener PauseListener;
 
 	/// <summary>Whether the system cursor is shown, as last set by showCursor.</summary>
 	public static bool CursorShown { get; private set; } = true;
@@ -81,7 +78,8 @@ public static class OuyaSDK
 	public static void registerGetProductsListener(IGetProductsListener listener) { ProductsListener = listener; }
 	public static void registerGetReceiptsListener(IGetReceiptsListener listener) { ReceiptsListener = listener; }
 	public static void registerPurchaseListener(IPurchaseListener listener) { PurchaseListener = listener; }
-	public static void registerPauseListener(IPauseListener listener) { PauseListener = listener; }
+	/// <summary>Nothing presses pause here: the listener is never told.</summary>
+	public static void registerPauseListener(IPauseListener listener) { }
 
 	/// <summary>The store is ready as soon as the device is.</summary>
 	public static bool isIAPInitComplete() { return true; }
@@ -123,45 +121,15 @@ public static class OuyaSDK
 		ProductsListener.OuyaGetProductsOnSuccess(products);
 	}
 
-	/// <summary>Succeeds only for a product marked paid; any other purchase fails.</summary>
+	/// <summary>Nothing is paid: every purchase fails.</summary>
 	public static void requestPurchase(Purchasable purchasable)
 	{
-		if (FindReceipt(purchasable.productId) == null)
-			PurchaseListener.OuyaPurchaseOnFailure(NotPaid, "Purchase of " + purchasable.productId + " was not paid");
-		else
-			PurchaseListener.OuyaPurchaseOnSuccess(new Product { identifier = purchasable.productId });
+		PurchaseListener.OuyaPurchaseOnFailure(NotPaid, "Purchase of " + purchasable.productId + " was not paid");
 	}
 
-	/// <summary>Answers the receipts of the products marked paid: none unless a test marked one.</summary>
+	/// <summary>Answers an empty receipt list, since nothing is paid.</summary>
 	public static void requestReceiptList()
 	{
-		List<Receipt> receipts;
-		lock (Sync) receipts = new List<Receipt>(Receipts);
-		ReceiptsListener.OuyaGetReceiptsOnSuccess(receipts);
-	}
-
-	/// <summary>
-	/// For a test's own call only: marks the product paid, so its purchase succeeds and the receipt
-	/// list holds a receipt for it. Returns that receipt.
-	/// </summary>
-	public static Receipt MarkPaid(string productId)
-	{
-		lock (Sync)
-		{
-			var receipt = new Receipt { identifier = productId, uuid = Guid.NewGuid().ToString() };
-			Receipts.Add(receipt);
-			return receipt;
-		}
-	}
-
-	/// <summary>The device's pause button: tells the registered pause listener.</summary>
-	public static void PressPause()
-	{
-		if (PauseListener != null) PauseListener.OuyaOnPause();
-	}
-
-	static Receipt FindReceipt(string productId)
-	{
-		lock (Sync) return Receipts.Find(r => r.identifier == productId);
+		ReceiptsListener.OuyaGetReceiptsOnSuccess(new List<Receipt>());
 	}
 }

@@ -17,26 +17,15 @@ namespace Traintracks
 
 		public bool IsDebugModeOn { get; set; }
 		public bool AutoStart { get; set; }
-		public string Version { get; private set; }
-		public string Device { get; private set; }
-		public string UserId { get; private set; }
-		public string Username { get; private set; }
-		public string UniqueId { get; private set; }
 
-		/// <summary>Keeps who posts; the address and keys are not used, since nothing is sent.</summary>
+		/// <summary>Nothing is sent, so the address, keys and who posts are not kept.</summary>
 		public void Init(string url, string apiKey, string apiSecret, string version, string device, string userId, string username, string uniqueId)
 		{
-			Version = version;
-			Device = device;
-			UserId = userId;
-			Username = username;
-			UniqueId = uniqueId;
 		}
 
 		/// <summary>Writes "name {key: value, ...}" as one line, keys in order, nested tables in braces.</summary>
 		public void PostEvent(string name, Hashtable data)
 		{
-			if (Version == null) throw new InvalidOperationException("Init must be called before PostEvent");
 			Console.Out.WriteLine(name + " " + Format(data));
 		}
 

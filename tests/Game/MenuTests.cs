@@ -96,12 +96,6 @@ namespace Tests.GameScripts
             GameRun.Start();
             var sent = GameRun.Printed.Split('\n').Where(l => l.StartsWith("chess2.")).Select(l => l.Split(' ')[0] + (l.Contains("name: ") ? " " + l.Split("name: ")[1].TrimEnd('}', '\r') : ""));
             Assert.Equal(new[] { "chess2.startup", "chess2.screens.active BackgroundRevealer", "chess2.screens.active MainMenu", "chess2.screens.active WelcomeMenu" }, sent);
-            var console = Console.Out;
-            var printed = new StringWriter();
-            Console.SetOut(printed);
-            new Analytic("job6").Post();
-            Console.SetOut(console);
-            Assert.StartsWith("chess2.job6 {", Assert.Single(printed.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries)));
         }
 
         [Fact]

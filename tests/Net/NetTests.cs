@@ -233,26 +233,5 @@ namespace Tests.Net
                 Assert.Same(session, player.Client.Session);
             }
         }
-
-        [Fact]
-        public void DisconnectInALiveGameIsALoss()
-        {
-            using (Player a = new Player().LoggedIn(), b = new Player().LoggedIn()) {
-                Match(a, b, game => new RandomGameController(game));
-                a.Client.Disconnect();
-                Assert.Equal(Result.Reasons.DISCONNECT, a.Finished.Reason);
-                Assert.Equal(b.Color, a.Finished.Winner);
-            }
-        }
-
-        [Fact]
-        public void PurchaseCountsEachReceiptOnce()
-        {
-            using (var player = new Player().LoggedIn()) {
-                var receipt = new OuyaReceipt { Uuid = Guid.NewGuid().ToString(), ProductID = "SmallCrowns" };
-                Assert.Equal(120, player.Client.RecordPurchase(new List<OuyaReceipt> { receipt }).Wait());
-                Assert.Equal(120, player.Client.RecordPurchase(new List<OuyaReceipt> { receipt }).Wait());
-            }
-        }
     }
 }

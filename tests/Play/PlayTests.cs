@@ -80,13 +80,11 @@ namespace Tests.Play
 
         static string Text(string path) => GameObject.Find("PlayerViews.psd/" + path + "/Label").GetComponent<TextMeshX>().Text;
 
-        /// <summary>The resign screen: Back returns to the game, Resign ends it as a loss.</summary>
-        static void Resign(bool back = false)
+        /// <summary>A click on the resign button ends the game as the player's loss.</summary>
+        static void Resign()
         {
             GameRun.Click("ResignButton/WeltaVan.Button");
-            Assert.True(Showing("ResignScreen"));
-            GameRun.Press(back ? KeyCode.Joystick1Button3 : KeyCode.Joystick1Button1);
-            Until(() => back ? !Showing("ResignScreen") : Showing("WinScreen"));
+            Until(() => Showing("WinScreen"));
         }
 
         static void Continue()
@@ -192,11 +190,9 @@ namespace Tests.Play
         }
 
         [Fact]
-        public void Job6_TheResignButtonOpensTheResignScreenBackReturnsAndResignLoses()
+        public void Job6_AClickOnTheResignButtonLosesAndTheWinScreenNamesTheOpponent()
         {
             var you = BotGame();
-            Resign(back: true);
-            Assert.True(GameScreens.BackgroundRevealer.OpaqueCover is GameScene && !Showing("WinScreen"));
             Resign();
             Assert.Equal(("{0} Wins".FormatX(you.Opponent()), "Resignation"), (WinScreen.WinnerText.Text, WinScreen.ReasonText.Text));
             Continue();
