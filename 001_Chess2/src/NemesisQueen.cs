@@ -18,7 +18,7 @@ namespace Chess2
     protected override bool CanCapture(Situation situation, Piece defender, Square from, Square to)
     {
       // It can only capture kings.
-      return base.IsCapturableBy(situation, defender, from, to) && defender is King;
+      return base.CanCapture(situation, defender, from, to) && defender is King;
     }
 
     public override string NiceName()

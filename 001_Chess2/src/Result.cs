@@ -6,7 +6,7 @@ namespace Chess2
 public static class ReasonsExtensions
 {
     /// <summary>
-    /// RESIGNATION has no case here and throws, though NiceName handles it.
+    /// RESIGNATION counts as a forfeit, as TIMEOUT and DISCONNECT do.
     /// </summary>
     public static Result.ReasonTypes ReasonType(this Result.Reasons self)
     {
@@ -14,6 +14,7 @@ public static class ReasonsExtensions
         {
             case Result.Reasons.CHECKMATE           : return Result.ReasonTypes.WIN;
             case Result.Reasons.MIDLINE_INVASION    : return Result.ReasonTypes.WIN;
+            case Result.Reasons.RESIGNATION         : return Result.ReasonTypes.FORFEIT;
             case Result.Reasons.THREEFOLD_REPETITION: return Result.ReasonTypes.DRAW;
             case Result.Reasons.FIFTY_MOVES         : return Result.ReasonTypes.DRAW;
             case Result.Reasons.TIMEOUT             : return Result.ReasonTypes.FORFEIT;

@@ -111,7 +111,7 @@ namespace Chess2.AI {
 				}
 			}
 			// Adds a tiny random amount to break ties between equal scores.
-			var epsilon = random.Next()*Double.Epsilon;
+			var epsilon = random.NextDouble()*1e-9;
 			return epsilon + scorer(Game);
 		}
 		
@@ -139,7 +139,7 @@ namespace Chess2.AI {
 			Node node_ = null;
 			double score = Player ? Double.NegativeInfinity : Double.PositiveInfinity;
 			foreach (Node child in node.Children(Player)) {
-				var newScore = Iterate(node, depth, Double.MinValue, Double.MaxValue, Player, new System.Random());
+				var newScore = Iterate(child, depth, Double.MinValue, Double.MaxValue, !Player, new System.Random());
 				if(Player) {
 					if(newScore > score){
 						node_ = child;

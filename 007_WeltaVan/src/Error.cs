@@ -24,7 +24,7 @@ namespace WeltaVan
                 if(Exceptions != null)
                     return;
                     
-                Exceptions = new Dictionary<string, Type>();
+                var exceptions = new Dictionary<string, Type>();
                 var allExceptions =
                     from assembly in AppDomain.CurrentDomain.GetAssemblies()
                     from type in assembly.GetTypes()
@@ -33,8 +33,9 @@ namespace WeltaVan
                 foreach(var type in allExceptions)
                 {
                     // Add throws if two loaded assemblies define the same full type name.
-                    Exceptions.Add(type.ToString(), type);
+                    exceptions.Add(type.ToString(), type);
                 }
+                Exceptions = exceptions;
             }
         }
 

@@ -178,7 +178,10 @@ namespace WeltaVan {
 		internal void OnEvent(EventData eventData) {
 			var id = (long)eventData.Parameters[PhotonParameters.SubscriptionID];
 			// Snapshot, so handlers that unsubscribe during dispatch do not alter the loop.
-			var subs = Subscriptions[id].ToArray();
+			Action<EventData>[] subs;
+			lock (Subscriptions) {
+				subs = Subscriptions[id].ToArray();
+			}
 			if (!subs.Any()) {
 				Logger.Log("Unhandled event {0} {1}".FormatX(eventData.Code, id));
 			}

@@ -155,7 +155,7 @@ namespace WeltaVan {
 		public void OnStatusChanged(StatusCode statusCode) {
 			lock (Sync) {
 				LastStatus = CurrentStatus;
-				CurrentStatus = LastStatus;
+				CurrentStatus = statusCode;
 				Logger.Log("Photon.OnStatusChanged {0}".FormatX(statusCode));
 				switch (statusCode) {
 					case StatusCode.Connect:

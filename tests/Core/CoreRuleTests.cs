@@ -209,6 +209,10 @@ namespace Tests.Core
             var best = new Minimax(scorer).Iterate(game, 0, true).Selections;
             Assert.Equal("A8 0 3", string.Join(" ", best));
             Assert.Equal(fen, game.Situation.FEN());
+            // One ply deeper the king's reply is seen: the queen leaves the guarded rook alone.
+            var guarded = Position.At("Cc 3rk3/8/8/8/8/8/8/3QK3 w - - 0 0");
+            Assert.Equal("d1xd8 0", string.Join(" ", new Minimax(scorer).Iterate(guarded, 0, true).Selections));
+            Assert.NotEqual("d1xd8 0", string.Join(" ", new Minimax(scorer).Iterate(guarded, 1, true).Selections));
         }
     }
 }

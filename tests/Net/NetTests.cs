@@ -178,6 +178,7 @@ namespace Tests.Net
                 Assert.True(a.Client.ResignGame().Wait());
                 Until(() => a.Finished != null && b.Finished != null);
                 Assert.Equal(Result.Reasons.RESIGNATION, b.Finished.Reason);
+                Assert.Equal(Result.ReasonTypes.FORFEIT, b.Finished.Reason.ReasonType());
                 Assert.Empty(a.Faults.Concat(b.Faults));
             }
         }
