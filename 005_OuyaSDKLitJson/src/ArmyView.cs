@@ -13,8 +13,9 @@ class ArmyView
 		Bounds playerNameBounds = playerNameTransform.renderer.bounds;
 		Bounds insigniaBounds = insigniaGO.renderer.bounds;
 
-		// Moves the insignia so its edge meets the name text: its bottom to the name's top
-		// normally, its top to the name's bottom when top is true.
+		// Moves the insignia so its edge meets the name text: its top to the name's bottom
+		// normally, its bottom to the name's top when top is true (as PlayerView places the
+		// rank badge: below the rating on the bottom panel, above it on the top one).
 		float dY = insigniaBounds.max.y - playerNameBounds.min.y;
 		if (top)
 		{

@@ -64,6 +64,8 @@ public class BackgroundRevealer : GameScreen
 
 	System.Collections.IEnumerator CaptureFramesRoutine (int numFrames, string path)
 	{
+		var antiAliasing = QualitySettings.antiAliasing;
+		var captureFramerate = Time.captureFramerate;
 		QualitySettings.antiAliasing = 8;
 		Time.captureFramerate = 30;
 		// Each frame gets an index-formatted file name. The screenshot is taken at a factor of 2,
@@ -72,7 +74,8 @@ public class BackgroundRevealer : GameScreen
 			Application.CaptureScreenshot (path.FormatX (i), 2);
 			yield return Routine.EndOfFrame;
 		}
-		
+		QualitySettings.antiAliasing = antiAliasing;
+		Time.captureFramerate = captureFramerate;
 	}
 	
 	void CaptureFrames (int numFrames, string path)

@@ -55,7 +55,8 @@ class BotGame
         GameScene GameScene = null;
         Action quitWithLoss = () =>
         {
-            // A quit always counts as a loss for the player, whose color is viewFrom.Opponent().
+            // A quit always counts as a loss for the player, whose color is viewFrom: Result takes the
+            // winner, the bot's color viewFrom.Opponent().
             var loserColor = viewFrom.Opponent();
 			var result = new Result(loserColor, Result.Reasons.RESIGNATION);
             game.Situation.Matchup.Result = result;

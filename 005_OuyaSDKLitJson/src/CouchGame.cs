@@ -50,7 +50,7 @@ class CouchGame
         var game = new Game(new Matchup(new Player { Army = army1 }, new Player { Army = army2 }), RulesVersion.Latest);
         Action quitWithLoss = () =>
         {
-            // The side to act is the one that gave up, and the loser is recorded as its opponent.
+            // The side to act is the one that gave up, and its opponent is recorded as the winner.
             // Value requires someone to be on move.
             var loserColor = game.Situation.ToAct().Value.Opponent();
 			var result = new Result(loserColor, Result.Reasons.RESIGNATION);

@@ -7,7 +7,7 @@ using System;
 /// </summary>
 internal abstract class DuelOfferView : VelrotoObject
 {
-	public DuelOfferView (Action<bool> answer)
+	public DuelOfferView (ref Action<bool> answer)
 	{
 		answer += (value) => Destroy();
 	}

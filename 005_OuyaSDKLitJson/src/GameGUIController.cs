@@ -127,8 +127,8 @@ class GameGUIController : GameController, GameViewer
     }
     
     /// <summary>
-    /// Runs on every game update, not only at the end. Result must be set before its Winner and
-    /// Reason are read.
+    /// The game reports an update only once it has a result (its game-over phase, a result from
+    /// the server, a quit), so Winner and Reason are set here.
     /// </summary>
     public void OnGameUpdated ()
     {

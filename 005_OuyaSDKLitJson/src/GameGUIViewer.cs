@@ -33,9 +33,6 @@ public class GameGUIViewer : VelrotoObject, GameViewer
         Scheduler = new DisplayScheduler(gameObject);
 
         Game = game;
-        // Registering before the views exist means an update that arrives during construction
-        // finds null views.
-        game.AddViewer(this);
 
         LightPlayerView = new PlayerView(
             Game.Situation.Matchup.Light, Game.Situation, lightPlayerData,
@@ -50,6 +47,9 @@ public class GameGUIViewer : VelrotoObject, GameViewer
 
         BoardView = new BoardView(Scheduler, Game.Situation, viewFrom);
          BoardView.Parent(this);
+        // Registered once the views exist, so an update that arrives during construction finds
+        // no null view.
+        game.AddViewer(this);
     }
 
     public void OnGameUpdated()

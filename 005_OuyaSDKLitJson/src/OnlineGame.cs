@@ -130,9 +130,9 @@ public class OnlineGame
 			string theirGuid = gameInfo.LightAccount == Client.AccountId ? gameInfo.DarkArmy : gameInfo.LightArmy;
 			string ourGuid = gameInfo.LightAccount == Client.AccountId ? gameInfo.LightArmy : gameInfo.DarkArmy;
 
-			// Selection is offered only while the opponent has no army; if ours is already set,
+			// Selection is offered while either side has no army; if ours is already set,
 			// choosing does nothing but the screen still shows our pick.
-			if (theirGuid.IsNullOrEmpty())
+			if (theirGuid.IsNullOrEmpty() || ourGuid.IsNullOrEmpty())
 			{
 				Action backToMenu = null;
 				if (gameInfo.TimeControls.DisconnectOk)
