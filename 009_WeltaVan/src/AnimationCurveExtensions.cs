@@ -9,6 +9,7 @@ namespace WeltaVan
 		{
 			var anim = on.Component<Animation>();
 			var clip = new AnimationClip();
+			clip.legacy = true;
 			// An empty path targets the component on the given object itself.
 			clip.SetCurve( "", typeof( T ), channel, curve );
 			// The clip is named "objectName.channel", so replaying the same channel on the same

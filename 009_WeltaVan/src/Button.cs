@@ -26,7 +26,7 @@ namespace WeltaVan{
 			// BoxCollider size and center are local. With fixSpace, the world-space bounds are
 			// mapped into this object's space.
 			if(fixSpace){
-				size = gameObject.transform.InverseTransformPoint(size);
+				size = gameObject.transform.InverseTransformPoint(size) - gameObject.transform.InverseTransformPoint(Vector3.zero);
 			}
 			Vector3 center = bounds.center;
 			if(fixSpace){

@@ -38,7 +38,8 @@ namespace WeltaVan
 
 				if ( RepeatNext < 0 )
 				{
-					RepeatNext = Time.time + MinRepeatInterval;
+					OnRepeat();
+					RepeatNext = MinRepeatInterval;
 				}
 			}
 			else

@@ -59,6 +59,7 @@ namespace WeltaVan
 			where T : Component
 		{
 			var clip = new AnimationClip();
+			clip.legacy = true;
 			foreach ( var kv in xyzws )
 			{
 				var parameter = kv.Key;
@@ -96,6 +97,7 @@ namespace WeltaVan
 			where T : Component
 		{
 			var clip = new AnimationClip();
+			clip.legacy = true;
 
 			foreach ( var curve in xyzw.Enumerate() )
 			{
@@ -122,6 +124,7 @@ namespace WeltaVan
 			var curve = AnimationCurve.EaseInOut( 0, start, time, end );
 			var anim = self.gameObject.Component<Animation>();
 			var clip = new AnimationClip();
+			clip.legacy = true;
 			clip.SetCurve( "", typeof( T ), parameter, curve );
 			var name = "{0}.{1}".FormatX( self.gameObject.name, parameter );
 			anim.AddClip( clip, name );

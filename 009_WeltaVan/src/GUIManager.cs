@@ -117,11 +117,11 @@ namespace WeltaVan {
 					}
 				} else {
 					// On release the dragged object gets OnDrop with the target, and the target
-					// gets OnDrop with the dragged object, not OnDropTarget.
+					// gets OnDropTarget with the dragged object.
 					if (Dragging != null) {
 						CursorEvents(Dragging).OnDrop(hit);
 						if (hit != null) {
-							CursorEvents(hit).OnDrop(Dragging);
+							CursorEvents(hit).OnDropTarget(Dragging);
 						}
 					}
 					Dragging = null;

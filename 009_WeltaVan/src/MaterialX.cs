@@ -34,12 +34,14 @@ namespace WeltaVan{
 			Texture2D tex = Loader.Load<Texture2D>(MainTex);
 
 			// Lit textures use "Diffuse", or "Transparent/Diffuse" when the format has alpha.
-			// Unlit textures with alpha use "Unlit/Transparent".
+			// Unlit textures use "Unlit/Transparent" with alpha, else "Unlit/Texture".
 			string name = "";
 			if(Unlit){
 				name += "Unlit/";
 				if(tex.format.HasAlpha()){
 					name += "Transparent";
+				} else {
+					name += "Texture";
 				}
 			} else {
 				if(tex.format.HasAlpha()){

@@ -86,7 +86,7 @@ namespace WeltaVan{
 			get{
 				return this.OutlineRenderers[0].material.color;
 			} set{
-				this.OutlineRenderers[0].material.color = value;
+				this.ApplyR((r) => r.material.color = value);
 			}
 		}
 
@@ -120,7 +120,7 @@ namespace WeltaVan{
 
 		public float OutlineWidth{
 			get{
-				return this.Outlines[0].gameObject.transform.localPosition.x;
+				return this.Outlines[0].gameObject.transform.localPosition.y;
 			} set{
 				this.Outlines[0].gameObject.transform.localPosition = new Vector3(0.0f, value, 0.0f);
 				this.Outlines[1].gameObject.transform.localPosition = new Vector3(0.0f, -value, 0.0f);

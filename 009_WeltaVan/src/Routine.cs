@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace WeltaVan {
 	/// <summary>
-	/// Runs coroutines on one hidden object that outlives scene loads.
+	/// Runs coroutines under one hidden object that outlives scene loads.
 	/// </summary>
 	public class Routine {
 		public static YieldInstruction EndOfFrame = new WaitForEndOfFrame();
@@ -15,8 +15,7 @@ namespace WeltaVan {
 			foreach (var obj in routine.ToIEnumerable()) {
 				yield return obj;
 			}
-			// The owner is destroyed once the routine ends, and SetupOwner builds a new one on the
-			// next call.
+			// The routine's own owner is destroyed once the routine ends; the others run on.
 			owner.Destroy(false); // Remove the helper object after the routine is completed.
 		}
 
@@ -26,7 +25,10 @@ namespace WeltaVan {
 				throw new ProgrammingException("Cannot run a coroutine when editing");
 			}
 			SetupOwner();
-			GlobalOwner.StartCoroutine(StartWrap(routine, GlobalOwner));
+			// Each routine gets its own owner under the global one, which keeps it across loads.
+			var owner = new GameObject("RoutineOwner");
+			owner.transform.parent = GlobalOwner.transform;
+			owner.StartCoroutine(StartWrap(routine, owner));
 		}
 
 		public static void DoForever(System.Action what) {

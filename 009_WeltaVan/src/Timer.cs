@@ -38,7 +38,7 @@ namespace WeltaVan {
                 // While paused DeltaTime is zero, so TotalTime stands still.
                 DeltaTime = 0;
             } else {
-                DeltaTime = Time.deltaTime;
+                DeltaTime = Parent.DeltaTime;
                 // Speed 2 with a frame of 0.016 gives DeltaTime 0.032.
                 DeltaTime *= Speed;
             }

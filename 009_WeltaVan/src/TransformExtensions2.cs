@@ -3,12 +3,12 @@ using UnityEngine;
 namespace WeltaVan {
 	public static class TransformExtensions2 {
 		/// <summary>
-		/// Moves the object by offset and the vertices by minus offset, so the drawn mesh stays in
-		/// place and only the origin shifts.
+		/// Moves the object by offset (world space) and the vertices back by the same shift in the
+		/// object's own space, so the drawn mesh stays in place and only the origin shifts.
 		/// </summary>
 		public static void MovePivot(this Transform transform, Vector3 offset) {
 			transform.position += offset;
-			offset *= -1f;
+			offset = transform.InverseTransformPoint(transform.position - offset);
 			foreach (var mesher in transform.gameObject.GetComponents<MeshFilter>()) {
 				var vertices = mesher.sharedMesh.vertices;
 				for (int i = 0; i < vertices.Length; i++) {

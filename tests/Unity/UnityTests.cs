@@ -147,6 +147,97 @@ namespace Tests.Unity
             go.Destroy();
         }
 
+        [Fact]
+        public void HeldButtonRepeatsEachIntervalAndTimerFollowsItsParentClock()
+        {
+            var go = new GameObject("Held");
+            var handler = go.AddComponent<ButtonHandler>();
+            var repeats = 0;
+            handler.GetButton = () => true;
+            handler.MinRepeatInterval = 0.25f;
+            handler.OnRepeat = () => repeats++;
+            var parent = go.AddComponent<Timer>();
+            var child = go.AddComponent<Timer>();
+            parent.Paused = true;
+            child.Parent = parent;
+            Engine.RunFrames(6, 0.1f);
+            Assert.Equal(2, repeats);
+            Assert.Equal(0f, child.TotalTime);
+            go.Destroy(true);
+        }
+
+        [Fact]
+        public void DragOntoAnotherReceiverGivesItOnDropTarget()
+        {
+            var gui = new GameObject("GUICamera", typeof(GUIManager));
+            gui.GetComponent<GUIManager>().Mask = -1;
+            GUIManager.SetInputFunction(() => new Vector2(5, 5));
+            var dragged = new Button(new Bounds(Vector3.zero, Vector3.one)).gameObject.GetComponent<GUIReceiver>();
+            var target = new Button(new Bounds(Vector3.zero, Vector3.one)).gameObject.GetComponent<GUIReceiver>();
+            GUIReceiver dropped = null, droppedOn = null;
+            target.Cursor.OnDropTarget = r => dropped = r;
+            dragged.Cursor.OnDrop = r => droppedOn = r;
+            Physics.UnderPointer = dragged.gameObject;
+            Click(true, false);
+            Physics.UnderPointer = target.gameObject;
+            Click(false, true);
+            Assert.Same(dragged, dropped);
+            Assert.Same(target, droppedOn);
+            gui.Destroy();
+            Engine.Frame();
+        }
+
+        [Fact]
+        public void ScaledMeshOffTheOriginGetsALocalColliderAndKeepsItsPlaceWhenItsPivotMoves()
+        {
+            var go = new GameObject("Box", typeof(MeshFilter), typeof(MeshRenderer));
+            var mesh = go.GetComponent<MeshFilter>().sharedMesh;
+            mesh.vertices = new[] { new Vector3(-0.5f, -0.5f, -0.5f), new Vector3(0.5f, 0.5f, 0.5f) };
+            mesh.RecalculateBounds();
+            go.transform.position = new Vector3(10, 0, 0);
+            go.transform.localScale = new Vector3(2, 2, 2);
+            Button.AddReceiver(go);
+            Assert.Equal(Vector3.one, go.GetComponent<BoxCollider>().size);
+            go.transform.MovePivot(new Vector3(1, 0, 0));
+            Assert.Equal(new Vector3(11, 0, 0), go.transform.position);
+            Assert.Equal(new Bounds(new Vector3(10, 0, 0), new Vector3(2, 2, 2)), go.renderer.bounds);
+            go.Destroy(true);
+        }
+
+        [Fact]
+        public void OutlineWidthReadsBackWhatWasSet()
+        {
+            var text = new OutlineText();
+            text.OutlineWidth = 0.1f;
+            Assert.Equal(0.1f, text.OutlineWidth);
+            text.gameObject.Destroy(true);
+        }
+
+        [Fact]
+        public void CurvePlaysThroughTheAnimationComponent()
+        {
+            var go = new GameObject("Curve");
+            AnimationCurve.Linear(0, 0, 1, 4).Play<Transform>(go, "localPosition.x");
+            Engine.RunFrames(5, 0.25f);
+            Assert.Equal(4f, go.transform.localPosition.x);
+            go.Destroy(true);
+        }
+
+        [Fact]
+        public void RoutineThatEndsFirstLeavesTheOthersRunning()
+        {
+            var steps = 0;
+            Routine.Start(Steps(1, () => { }));
+            Routine.Start(Steps(4, () => steps++));
+            Engine.RunFrames(6);
+            Assert.Equal(4, steps);
+        }
+
+        static System.Collections.IEnumerator Steps(int count, Action each)
+        {
+            for (var i = 0; i < count; i++) { each(); yield return null; }
+        }
+
         [Theory]
         [InlineData("Hello", false, "H<size=30>ELLO</size>")]
         [InlineData("aB", false, "<size=30>A</size><size=40>B</size>")]

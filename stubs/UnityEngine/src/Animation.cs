@@ -16,6 +16,9 @@ namespace UnityEngine
 		}
 
 		internal float length { get { return curves.Count == 0 ? 0 : curves.Max(c => c.Item4.length); } }
+
+		/// <summary>Only a legacy clip can be played by the Animation component.</summary>
+		public bool legacy { get; set; }
 	}
 
 	public sealed class AnimationState
@@ -31,8 +34,8 @@ namespace UnityEngine
 
 		public WrapMode wrapMode { get; set; }
 
-		/// <summary>A clip added under a name in use replaces the old one.</summary>
-		public void AddClip(AnimationClip clip, string newName) { states[newName] = new AnimationState { clip = clip }; }
+		/// <summary>A clip added under a name in use replaces the old one; a clip not marked legacy is not added.</summary>
+		public void AddClip(AnimationClip clip, string newName) { if (clip.legacy) states[newName] = new AnimationState { clip = clip }; }
 
 		/// <summary>Starts the clip from its beginning, unless it is playing already, and stops the others.</summary>
 		public bool Play(string animation)
