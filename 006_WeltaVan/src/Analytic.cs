@@ -58,7 +58,7 @@ namespace WeltaVan
                 }
                 else
                 {
-                    data[key] = val.ToString();
+                    data[key] = val == null ? "null" : val.ToString();
                 }
             }
         }

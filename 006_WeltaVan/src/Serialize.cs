@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
@@ -54,9 +56,36 @@ namespace WeltaVan
 			}
 		}
 
+		/// <summary>
+		/// Bytes from storage or the network may name only the project's own types and the plain
+		/// values, arrays and lists they hold; any other type is refused before it is built.
+		/// </summary>
+		class KnownTypes : SerializationBinder
+		{
+			static readonly Type[] Plain = { typeof(string), typeof(decimal), typeof(DateTime), typeof(TimeSpan), typeof(Guid), typeof(List<>), typeof(Nullable<>) };
+
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				var type = Type.GetType(typeName + ", " + assemblyName, true);
+				if (!Known(type))
+					throw new SerializationException("Type not allowed: " + type);
+				return type;
+			}
+
+			static bool Known(Type type)
+			{
+				if (type.IsArray)
+					return Known(type.GetElementType());
+				if (type.IsGenericType && !type.IsGenericTypeDefinition)
+					return Known(type.GetGenericTypeDefinition()) && Array.TrueForAll(type.GetGenericArguments(), Known);
+				var assembly = type.Assembly.GetName().Name;
+				return assembly.StartsWith("Chess2") || assembly.StartsWith("WeltaVan") || type.IsPrimitive || type.IsEnum || Array.IndexOf(Plain, type) >= 0;
+			}
+		}
+
 		public static T To<T>(this byte[] obj)
 		{
-			BinaryFormatter bf = new BinaryFormatter();
+			BinaryFormatter bf = new BinaryFormatter { Binder = new KnownTypes() };
 
 			using(MemoryStream ms = new MemoryStream(obj))
 			{

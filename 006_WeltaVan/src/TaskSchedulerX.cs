@@ -48,7 +48,7 @@ namespace WeltaVan
 						// Peek, so dropping old signals loses nothing.
 						Wait.Reset();
 						Sync.Exit();
-						Wait.WaitOne(timespan);
+						Wait.WaitOne(TimeSpan.FromMilliseconds(Math.Min(timespan.TotalMilliseconds, int.MaxValue)));
 						Sync.Enter();
 						continue;
 					}

@@ -33,16 +33,16 @@ namespace WeltaVan
 				self = self.Negate();
 			}
 			if (self.Days > 0)
-				return "{0}{1} Days".FormatX(self.Days, sign);
+				return "{1}{0} Days".FormatX(self.Days, sign);
 			if (self.Hours > 0)
-				return "{0}{1} Hours".FormatX(self.Hours, sign);
+				return "{1}{0} Hours".FormatX(self.Hours, sign);
 			if (self.Minutes > 0)
-				return "{0}{1} Minutes".FormatX(self.Minutes, sign);
+				return "{1}{0} Minutes".FormatX(self.Minutes, sign);
 			if (self.Seconds > 0)
-				return "{0}{1} Seconds".FormatX(self.Seconds, sign);
+				return "{1}{0} Seconds".FormatX(self.Seconds, sign);
 			if (self.Milliseconds > 0)
-				return "{0}{1} Milliseconds".FormatX(self.Milliseconds, sign);
-				return "{0}{1} Ticks".FormatX(self.Ticks, sign);
+				return "{1}{0} Milliseconds".FormatX(self.Milliseconds, sign);
+				return "{1}{0} Ticks".FormatX(self.Ticks, sign);
 		}
 
 		/// <summary>
@@ -55,9 +55,10 @@ namespace WeltaVan
 		{
 			if (NumbersCache == null)
 			{
-				NumbersCache = new string[60];
+				var cache = new string[60];
 				foreach (var i in Sequences.Count(60))
-					NumbersCache[i] = i.ToString();
+					cache[i] = i.ToString();
+				NumbersCache = cache;
 			}
 			if (num >= NumbersCache.Length)
 				return num.ToString();
@@ -75,9 +76,10 @@ namespace WeltaVan
 				return GetNumberAsString(num);
 			if (NumbersD2Cache == null)
 			{
-				NumbersD2Cache = new string[10];
+				var cache = new string[10];
 				foreach (var i in Sequences.Count(10))
-					NumbersD2Cache[i] = "0" + i.ToString();
+					cache[i] = "0" + i.ToString();
+				NumbersD2Cache = cache;
 			}
 			return NumbersD2Cache[num];
 		}
@@ -118,7 +120,7 @@ namespace WeltaVan
 			}
 
 			var sign = self.IsNegative() ? "-" : "";
-			self = self.NonNegative();
+			self = self.Duration();
 			if (parts[0] != sign)
 			{
 				parts[0] = sign;
@@ -157,7 +159,7 @@ namespace WeltaVan
 			}
 
 			var sign = self.IsNegative() ? "-" : "";
-			self = self.NonNegative();
+			self = self.Duration();
 			if (parts[0] != sign)
 			{
 				parts[0] = sign;

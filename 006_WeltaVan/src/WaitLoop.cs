@@ -79,7 +79,7 @@ namespace WeltaVan
 						// recomputes.
 						Waiter.Reset();
 						Sync.Exit();
-						Waiter.WaitOne(timespan);
+						Waiter.WaitOne(TimeSpan.FromMilliseconds(Math.Min(timespan.TotalMilliseconds, int.MaxValue)));
 						Sync.Enter();
 					}
 					else

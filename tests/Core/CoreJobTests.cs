@@ -1,7 +1,11 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Threading;
+using System.Threading.Tasks;
 using Chess2;
 using Chess2.AI;
 using WeltaVan;
@@ -196,6 +200,47 @@ namespace Tests.Core
             var (one, two) = (new EloRating(), new EloRating());
             EloRating.UpdateScores(one, two, WeltaVan.Result.Win);
             Assert.Equal((1212, 1188), (one.Score, two.Score));
+        }
+
+        [Fact]
+        public void Job8_SchedulerAndWaitLoopWaitForDeadlinesPastTwentyFiveDays()
+        {
+            var scheduler = new TaskSchedulerX();
+            var ran = new ManualResetEventSlim();
+            scheduler.AddTask(() => { }, DateTime.UtcNow.AddDays(30));
+            var runner = Task.Factory.StartNew(scheduler.ExecuteTasksForever, TaskCreationOptions.LongRunning);
+            Thread.Sleep(200);
+            scheduler.AddTask(ran.Set, DateTime.UtcNow);
+            Assert.True(ran.Wait(5000), runner.Exception?.InnerException?.Message);
+
+            var loop = new WaitLoop { WaitUntil = DateTime.UtcNow.AddDays(30) };
+            var woke = new ManualResetEventSlim();
+            var waiter = Task.Factory.StartNew(() => { loop.Wait(); woke.Set(); }, TaskCreationOptions.LongRunning);
+            Thread.Sleep(200);
+            loop.WaitUntil = DateTime.UtcNow;
+            Assert.True(woke.Wait(5000), waiter.Exception?.InnerException?.Message);
+        }
+
+        [Fact]
+        public void Job9_BinaryMessagesReadBackTheProjectsTypesOnly()
+        {
+            var sent = new List<Chess2.Result> { new Chess2.Result(Color.Dark, Chess2.Result.Reasons.RESIGNATION), new Chess2.Result(null, Chess2.Result.Reasons.FIFTY_MOVES) };
+            var read = Serialize.From64<List<Chess2.Result>>(sent.To64());
+            Assert.Equal(new[] { "0-1 RESIGNATION", "1/2-1/2 FIFTY_MOVES" }, read.Select(r => r.String + " " + r.Reason));
+            Assert.Throws<SerializationException>(() => new Version(1, 2).ToBytes().To<object>());
+        }
+
+        [Fact]
+        public void Job10_AnalyticAndClockTextShowNestedNullsAndNegativeSpans()
+        {
+            var analytic = new Analytic("ai.classifiers");
+            analytic.Add("Light", new Hashtable { { "Mobility", 20 }, { "Army", null } });
+            Assert.Contains("Army: null", analytic.ToString());
+            Assert.Contains("Mobility: 20", analytic.ToString());
+
+            string[] parts = null;
+            Assert.Equal("-05:00", TimeSpan.FromMinutes(-5).Nice(ref parts));
+            Assert.Equal("07:03", TimeSpan.FromSeconds(423).Nice(ref parts));
         }
     }
 }

@@ -126,6 +126,7 @@ namespace WeltaVan.AI
                     // is dropped.
                     double worst = Children[0].Value;
                     var bestNode = Children[0];
+                    childDiff = bestNode.Descendents;
                     var top = new MonteCarloActiveNode[Children.Length - 1];
 
                     for (int i = 1; i < Children.Length; i++)

@@ -21,9 +21,9 @@ namespace WeltaVan.CSharp
 				var node = Observers.AddLast(observer);
 				subscription = new OnceEventBase<Action<T>>.Subscription(node, Lock);
 
-				// Replay runs under the lock, so no Notify can interleave and the new observer
-				// sees each value exactly once.
-				foreach (var n in Notifications)
+				// Replay runs under the lock, so no other thread's Notify can interleave, and over a
+				// copy, so a value the observer itself posts reaches it once, through Notify.
+				foreach (var n in Notifications.ToArray())
 					observer(n);
 			}
 		}
