@@ -51,7 +51,7 @@ namespace Chess2.AI {
                 }
                 return numGames;
             };
-            var result = Task.Run(thread);
+            var result = Task.Factory.StartNew(thread, TaskCreationOptions.LongRunning);
             return delegate{
                 result.Wait();
                 return numGames;
