@@ -1,5 +1,5 @@
 // Stands in for the Steam wrapper (UnityCommunityExpress, namespace CommunityExpressNS), which no
-// registry serves. Only the members 005_OuyaSDKLitJson calls, written from those callers: the remote
+// registry serves. Only the members Chess2.Game calls, written from those callers: the remote
 // storage keeps real files in a folder of the user's own, so settings last between runs; achievements
 // record what is unlocked; the signed-in user is this machine's user, or the CHESS2_STEAM_USER
 // environment variable's name, so that two programs on one machine are two users.

@@ -1,5 +1,5 @@
 // Stands in for the Ouya console SDK (its static class OuyaSDK), which no registry serves. Only the
-// members 005_OuyaSDKLitJson calls, written from those callers: a plain device and its store. Game
+// members Chess2.Game calls, written from those callers: a plain device and its store. Game
 // data is kept per key for the run; each request is answered at once to the listener registered for
 // it. Nothing is paid: the receipt list is empty and a purchase fails.
 using System;

@@ -1,5 +1,5 @@
 // Stands in for the Traintracks analytics SDK (namespace Traintracks), which no registry serves. Only
-// the members 005_OuyaSDKLitJson calls, written from those callers: nothing is sent anywhere; each
+// the members Chess2.Game calls, written from those callers: nothing is sent anywhere; each
 // posted event is written as one line to standard output, its name and then its data.
 using System;
 using System.Collections;
