@@ -1,5 +1,5 @@
 // Stands in for the Photon client library (namespace ExitGames.Client.Photon), which no registry
-// serves. Only the members 003_Chess2BaseClient and WeltaVan.Client call, written from those callers:
+// serves. Only the members Chess2.BaseClient and WeltaVan.Client call, written from those callers:
 // parameter dictionaries travel as length-prefixed frames over TCP (whatever protocol is asked
 // for), and every callback is delivered inside Service() on the caller's thread.
 using System;
