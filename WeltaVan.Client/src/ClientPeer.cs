@@ -81,8 +81,7 @@ namespace WeltaVan {
 			var responder = new RequestResponse<ResponseT>();
 			var parameters = new Dictionary<byte, Object>();
 			if (eventID != null) {
-				var value = eventID.Value;
-				parameters[PhotonParameters.SubscriptionID] = value;
+				parameters[PhotonParameters.SubscriptionID] = eventID.Value;
 			}
 			if (request != null) {
 				if (requestType == (byte)BaseOperations.VerifyProtocol) {
