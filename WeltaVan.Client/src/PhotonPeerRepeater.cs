@@ -120,7 +120,7 @@ namespace WeltaVan {
 				request.Parameters[PhotonParameters.ResponseID] = request.ID;
 				// Types 1–9 go to the front, newest first. All others go to the back in arrival
 				// order.
-				if (request.RequestType > 0 && request.RequestType < 10) {
+				if (request.RequestType > (byte)BaseOperations.ReservedLow && request.RequestType < (byte)BaseOperations.ReservedHigh) {
 					RequestManager.AddHighPriority(request);
 				} else {
 					RequestManager.AddLowPriority(request);
