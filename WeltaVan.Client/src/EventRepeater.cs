@@ -6,7 +6,7 @@ namespace WeltaVan {
 		/// <summary>
 		/// Remembers only the last three IDs, so an older repeat is delivered again.
 		/// </summary>
-		RingBuffer<long?> RecentEvents = new RingBuffer<long?>(3);
+		RingBuffer<long?> RecentEvents = new RingBuffer<long?>(Recover.NumEventResends);
 		public EventRepeater(ClientPeerBase parent) {
 			Parent = parent;
 		}
