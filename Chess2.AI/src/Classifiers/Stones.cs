@@ -6,7 +6,7 @@ namespace Chess2.AI.Classifiers {
 		/// A count of 6 stones scores +1.
 		/// </summary>
 		public Stones(Color team)
-			: base(team, 6) {}
+			: base(team, StoneBag.Max) {}
 
 		public override int Count(Game game) {
 			return game.Situation.Matchup.Team(Team).Stones.Count;
