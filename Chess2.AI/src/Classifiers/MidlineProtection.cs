@@ -41,10 +41,10 @@ namespace Chess2.AI.Classifiers {
 			// can reach it with a king threat.
 			var isUnderThreat = new DefaultDict<int, bool>(index => {
 				var square = MidlineSquares[index];
-				var squareIsVacant =
+				var squareHoldsGhost =
 					(game.Situation.Position.GetPiece(square) as GhostRook) != null;
 				var pathIsUnsafe = opponentArmy.KingThreat(square, game.Situation, Team.Opponent());
-				return squareIsVacant || pathIsUnsafe;
+				return squareHoldsGhost || pathIsUnsafe;
 			});
 			
 			int count = 22;
