@@ -41,15 +41,15 @@ namespace Chess2.AI {
 				yield break;
 			}
 			
-			IEnumerator<IntOrMove> optionsX = null;
+			IEnumerator<IntOrMove> optionEnumerator = null;
 			Undo undo = new Undo();
 			try {
-				while(optionsX == null || optionsX.MoveNext()) {
+				while(optionEnumerator == null || optionEnumerator.MoveNext()) {
 					IntOrMove option = null;
 					node.Game.Step(() => {
 						// Options are generated only once, on the first step at this level. Later
 						// steps take the next option from the same enumerator.
-						if(optionsX == null) {
+						if(optionEnumerator == null) {
 							IEnumerable<IntOrMove> options;
 							switch(node.Game.Situation.WillAskForInputType()) {
 								case InputType.OfferDuel:
@@ -70,13 +70,13 @@ namespace Chess2.AI {
 								default:
 									throw new NotImplementedException();
 							}
-							optionsX = options.GetEnumerator();
+							optionEnumerator = options.GetEnumerator();
 							// An input prompt with no options has no handling.
-							if(!optionsX.MoveNext()) {
+							if(!optionEnumerator.MoveNext()) {
 								throw new NotImplementedException();
 							}
 						}
-						option = optionsX.Current;
+						option = optionEnumerator.Current;
 						return option;
 					}, undo, DateTime.UtcNow);
 					var newSelections = previousSelections
@@ -136,24 +136,24 @@ namespace Chess2.AI {
 		/// </summary>
 		public Node Iterate(Game game, int depth, bool Player) {
 			var node = new Node(game);
-			Node node_ = null;
+			Node bestChild = null;
 			double score = Player ? Double.NegativeInfinity : Double.PositiveInfinity;
 			foreach (Node child in node.Children(Player)) {
 				var newScore = Iterate(child, depth, Double.MinValue, Double.MaxValue, !Player, new System.Random());
 				if(Player) {
 					if(newScore > score){
-						node_ = child;
+						bestChild = child;
 						score = newScore;
 					}
 				}
 				else{
 					if(newScore < score){
-						node_ = child;
+						bestChild = child;
 						score = newScore;
 					}
 				}
 			}
-			return node_;
+			return bestChild;
 		}
 
 		private double Iterate(Node node, int depth, double alpha, double beta, bool Player, System.Random random) {
