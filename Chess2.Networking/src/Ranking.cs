@@ -114,8 +114,8 @@ namespace Chess2.Networking {
             var highest = Category.PAWN;
             // Walks PAWN_PLUS through GRANDMASTER and stops at the first unmet threshold, e.g.
             // Score 450 yields BISHOP.
-            foreach (var difficulty in Sequences.Count((int)Category.GRANDMASTER)) {
-                var current = (Category)(difficulty + 1);
+            foreach (var index in Sequences.Count((int)Category.GRANDMASTER)) {
+                var current = (Category)(index + 1);
                 if (Score >= current.MinScore()) {
                     highest = current;
                 } else {
