@@ -46,7 +46,7 @@ namespace Chess2.Networking {
         public static bool IsPlus(this Ranking.Category self) {
             // Odd values are the _PLUS categories; everything above KING (10) counts as plus, so
             // KING_PLUS, MASTER and GRANDMASTER all return true.
-            return (int)self > 10 || (int)self % 2 == 1;
+            return (int)self > (int)Ranking.Category.KING || (int)self % 2 == 1;
         }
     }
 
