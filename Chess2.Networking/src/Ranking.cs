@@ -46,7 +46,7 @@ namespace Chess2.Networking {
         public static bool IsPlus(this Ranking.Category self) {
             // Odd values are the _PLUS categories; everything above KING (10) counts as plus, so
             // KING_PLUS, MASTER and GRANDMASTER all return true.
-            return (int)self > 10 || (int)self % 2 == 1;
+            return (int)self > (int)Ranking.Category.KING || (int)self % 2 == 1;
         }
     }
 
@@ -114,8 +114,8 @@ namespace Chess2.Networking {
             var highest = Category.PAWN;
             // Walks PAWN_PLUS through GRANDMASTER and stops at the first unmet threshold, e.g.
             // Score 450 yields BISHOP.
-            foreach (var difficulty in Sequences.Count((int)Category.GRANDMASTER)) {
-                var current = (Category)(difficulty + 1);
+            foreach (var index in Sequences.Count((int)Category.GRANDMASTER)) {
+                var current = (Category)(index + 1);
                 if (Score >= current.MinScore()) {
                     highest = current;
                 } else {
