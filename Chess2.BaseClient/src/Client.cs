@@ -224,7 +224,7 @@ namespace Chess2.BaseClient
 							// Only the batch that held the Start steps the game by hand; in later
 							// batches the pushed selection is consumed by the running game.
 							if (start != null) {
-								game.Step((Undo)null);
+								game.Step(null);
 							}	
 						} else if (update.Result != null) {
 							if (game != null) {
@@ -235,7 +235,7 @@ namespace Chess2.BaseClient
 								// counting after the result.
 								var toMove = toAct == null ? null : game.Situation.Matchup.Team(toAct.Value).Clock;
 								if (toMove != null && toMove.IsRunning()) {
-									toMove.Stop((Undo)null);
+									toMove.Stop(null);
 								}
 
 								game.View.OnGameUpdated();
