@@ -385,8 +385,7 @@ namespace Chess2.BaseClient
 
 		public IRequest<bool> CorrespondenceCreate (string accountId = null)
 		{
-			var result = Peer.Request<string, bool> (Operations.CorrespondenceCreate, accountId); 
-			return result;
+			return Peer.Request<string, bool> (Operations.CorrespondenceCreate, accountId);
 		}
 	}
 }

@@ -52,8 +52,7 @@ namespace Chess2.BaseClient
 		public new IRequest<ResponseT> Request<RequestT, ResponseT> (Operations requestType, RequestT request = null, long? eventID = null)
 			where RequestT : class
 		{
-			var result = base.Request<RequestT, ResponseT> ((byte)requestType, request, eventID);
-			return result;
+			return base.Request<RequestT, ResponseT> ((byte)requestType, request, eventID);
 		}
 
 		private Action<T> LogEvents<T> (Events eventType, Action<T> origHandler)

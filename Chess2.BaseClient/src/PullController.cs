@@ -41,9 +41,7 @@ namespace Chess2.BaseClient
 
 		public override Move SelectMove ()
 		{
-			var update = Updates.Pop();
-			var intOrMove = update.Selection;
-			var move = intOrMove.Move;
+			var move = Updates.Pop().Selection.Move;
 			// The move is rebuilt from its notation against the current situation so it refers to
 			// this game's own state.
 			var notation = move.Notation();
