@@ -164,8 +164,8 @@ namespace Chess2.BaseClient
 				CurrentGameInfo = null;
 			});
 
-			var joinError = Peer.Request (Operations.JoinGame, gameID, JoinedGame.ID);
-			joinError.OnError (error => {
+			var joinRequest = Peer.Request (Operations.JoinGame, gameID, JoinedGame.ID);
+			joinRequest.OnError (error => {
 				// JoinedGame is cleared again here as well as in the unsubscribe callback.
 				JoinedGame.Unsubscribe();
 				JoinedGame = null;
@@ -173,7 +173,7 @@ namespace Chess2.BaseClient
 				requestResponse.ErrorReceived (error);
 			});
 
-			return joinError;
+			return joinRequest;
 		}
 
 		/// <summary>
