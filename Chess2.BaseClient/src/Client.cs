@@ -164,8 +164,8 @@ namespace Chess2.BaseClient
 				CurrentGameInfo = null;
 			});
 
-			var joinError = Peer.Request (Operations.JoinGame, gameID, JoinedGame.ID);
-			joinError.OnError (error => {
+			var joinRequest = Peer.Request (Operations.JoinGame, gameID, JoinedGame.ID);
+			joinRequest.OnError (error => {
 				// JoinedGame is cleared again here as well as in the unsubscribe callback.
 				JoinedGame.Unsubscribe();
 				JoinedGame = null;
@@ -173,7 +173,7 @@ namespace Chess2.BaseClient
 				requestResponse.ErrorReceived (error);
 			});
 
-			return joinError;
+			return joinRequest;
 		}
 
 		/// <summary>
@@ -224,7 +224,7 @@ namespace Chess2.BaseClient
 							// Only the batch that held the Start steps the game by hand; in later
 							// batches the pushed selection is consumed by the running game.
 							if (start != null) {
-								game.Step((Undo)null);
+								game.Step(null);
 							}	
 						} else if (update.Result != null) {
 							if (game != null) {
@@ -235,7 +235,7 @@ namespace Chess2.BaseClient
 								// counting after the result.
 								var toMove = toAct == null ? null : game.Situation.Matchup.Team(toAct.Value).Clock;
 								if (toMove != null && toMove.IsRunning()) {
-									toMove.Stop((Undo)null);
+									toMove.Stop(null);
 								}
 
 								game.View.OnGameUpdated();
@@ -385,8 +385,7 @@ namespace Chess2.BaseClient
 
 		public IRequest<bool> CorrespondenceCreate (string accountId = null)
 		{
-			var result = Peer.Request<string, bool> (Operations.CorrespondenceCreate, accountId); 
-			return result;
+			return Peer.Request<string, bool> (Operations.CorrespondenceCreate, accountId);
 		}
 	}
 }
