@@ -58,8 +58,8 @@ public class MenuSceneScript : MonoBehaviour {
 		foreach(var t in GameObject.Find("BoardExport").transform.Hierarchy()) {
 			if (t.gameObject.activeInHierarchy == false) continue;
 			if (t.gameObject.renderer == null) continue;
-			foreach(var m in t.gameObject.renderer.sharedMaterials) m.renderQueue = 1001;
-			t.gameObject.renderer.sharedMaterial.renderQueue = 1001;
+			foreach(var m in t.gameObject.renderer.sharedMaterials) m.renderQueue = RenderQueueGame.Board;
+			t.gameObject.renderer.sharedMaterial.renderQueue = RenderQueueGame.Board;
 
 		}
 

@@ -60,8 +60,8 @@ internal class PieceView : VelrotoObject
             }
         };
 
-        ChangeRenderQueue(Viewer.Flat, 1004);
-        ChangeRenderQueue(Viewer.Traditional, 1004);
+        ChangeRenderQueue(Viewer.Flat, RenderQueueGame.Flat);
+        ChangeRenderQueue(Viewer.Traditional, RenderQueueGame.Traditional);
     }
 
     public Transform SubView(Viewer which)
