@@ -71,7 +71,7 @@ public class Startup : VelrotoBehavior {
 		} else {
 			HUDCamera3D.gameObject.SetActive(false);
 		}
-		Level.Swap("Loader");
+		Level.Swap(Scenes.Loader);
 	}
 
 	void Update () {
