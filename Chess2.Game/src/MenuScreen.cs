@@ -9,11 +9,11 @@ public sealed class MenuScreen : CompositionScreen {
 	public Envelope.Slider Slider;
 	private Pairs<string, Action> Items;
 	private bool WasActive;
-	string HasCancel = "Back";
+	string CancelLabel = "Back";
 	/// <summary>
 	/// The label given to EnvelopeMenu for the cancel entry.
 	/// </summary>
-	public MenuScreen (string hasCancel="Back") {HasCancel = hasCancel;}
+	public MenuScreen (string cancelLabel="Back") {CancelLabel = cancelLabel;}
 
 	private int Selection;
 
@@ -44,7 +44,7 @@ public sealed class MenuScreen : CompositionScreen {
 		SetCursor(mustShow);
 		// Clamps into range; with 3 items a stored 5 becomes 2, with none it becomes 0.
 		selection = Util.Clamp(0, Mathf.Max(0, this.Items.Count - 1), selection.Value);
-		Menu = new EnvelopeMenu(ParentView, this.Items, Slider, HasCancel, Parent(), selection.Value);
+		Menu = new EnvelopeMenu(ParentView, this.Items, Slider, CancelLabel, Parent(), selection.Value);
 	}
 
 	public void UpdateItems (Pairs<string, Action> items, Nullable<int> selection = null) {
