@@ -22,7 +22,7 @@ class ArmyView
 			dY = insigniaBounds.min.y - playerNameBounds.max.y;
 		}
 
-		Vector3 oldLocalPosition = insigniaGO.transform.position;
-		insigniaGO.transform.position = new Vector3(oldLocalPosition.x, oldLocalPosition.y - dY, oldLocalPosition.z);
+		Vector3 oldPosition = insigniaGO.transform.position;
+		insigniaGO.transform.position = new Vector3(oldPosition.x, oldPosition.y - dY, oldPosition.z);
 	}
 }
