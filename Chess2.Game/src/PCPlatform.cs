@@ -98,10 +98,10 @@ public class PCPlatform : Platform
 
 	public Pairs<Type, string> Load()
 	{
-		Pairs<Type, string> _Loader = new Pairs<Type, string>();
-		_Loader.Add(typeof(Texture2D), "MouseCursor");
-		_Loader.Add(typeof(Texture2D), "CursorRotate");
-		return _Loader;
+		Pairs<Type, string> resources = new Pairs<Type, string>();
+		resources.Add(typeof(Texture2D), "MouseCursor");
+		resources.Add(typeof(Texture2D), "CursorRotate");
+		return resources;
 	}
 
 	public string ServerPlatform { get { return "Steam"; } }
