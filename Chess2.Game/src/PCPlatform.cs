@@ -49,8 +49,7 @@ class PCInput : InputMappings
 
 	public Vector2? CursorPosition()
 	{
-		Vector2 position = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
-		return position;
+		return new Vector2(Input.mousePosition.x, Input.mousePosition.y);
 	}
 }
 

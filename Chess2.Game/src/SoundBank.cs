@@ -26,8 +26,7 @@ public class SoundBank
     {
         // Clip files are one-based and two-digit padded: bank "ArmySelect", index 0 gives
         // "Sound/ArmySelect/ArmySelect01".
-        var name = "Sound/{0}/{0}{1:D2}".FormatX(Name, index + 1);
-        return name;
+        return "Sound/{0}/{0}{1:D2}".FormatX(Name, index + 1);
     }
 
     public IEnumerable<string> AllNames()
