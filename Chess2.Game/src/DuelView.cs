@@ -65,11 +65,11 @@ internal class DuelView : GameScreen
         if (situation.Round.Attacker.Color == player.Color)
             bluffZero = "Call Bluff Zero";
 
-        var showStones = (Action<GameObject[], bool>)((stones, enabled) =>
+        Action<GameObject[], bool> showStones = (stones, enabled) =>
         {
             foreach (var stone in stones)
                 stone.SetActive(enabled);
-        });
+        };
         // Dark sees the light stones and light sees the dark ones, so each player sees the
         // opposing stone set.
         var darkTeam = player.Color == Chess2.Color.Dark;
