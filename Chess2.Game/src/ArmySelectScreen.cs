@@ -533,16 +533,16 @@ public class ArmySelectScreen : GameScreen
             else
             {
                 // With no matching key the index stays -1 and is passed on as it is.
-                var preSelectedm = -1;
+                var preSelected = -1;
                 foreach (var e in menuItems.Keys().Enumerate())
                 {
                     if (preSelect == e.Element)
                     {
-                        preSelectedm = e.Index;
+                        preSelected = e.Index;
                         break;
                     }
                 }
-                SinglePlayer.CurrentMenu.SetSelection(preSelectedm);
+                SinglePlayer.CurrentMenu.SetSelection(preSelected);
                 SinglePlayer.CurrentMenu.SelectCurrent();
             }
         };
