@@ -15,11 +15,11 @@ public class WelcomeMenu : GameScreen
     {
         Top = FindTop();
 
-        var revealer = new Envelope.Slider(Top, Vector3.zero);
+        var slider = new Envelope.Slider(Top, Vector3.zero);
         var menuScreen = new MenuScreen
         {
-            Slider = revealer,
-            ParentView = revealer.Parent.Child("FirstMenu")
+            Slider = slider,
+            ParentView = slider.Parent.Child("FirstMenu")
         };
         menuScreen.UpdateItems(Items());
         AddComposition(menuScreen);
