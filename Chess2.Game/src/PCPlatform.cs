@@ -49,8 +49,7 @@ class PCInput : InputMappings
 
 	public Vector2? CursorPosition()
 	{
-		Vector2 position = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
-		return position;
+		return new Vector2(Input.mousePosition.x, Input.mousePosition.y);
 	}
 }
 
@@ -98,10 +97,10 @@ public class PCPlatform : Platform
 
 	public Pairs<Type, string> Load()
 	{
-		Pairs<Type, string> _Loader = new Pairs<Type, string>();
-		_Loader.Add(typeof(Texture2D), "MouseCursor");
-		_Loader.Add(typeof(Texture2D), "CursorRotate");
-		return _Loader;
+		Pairs<Type, string> resources = new Pairs<Type, string>();
+		resources.Add(typeof(Texture2D), "MouseCursor");
+		resources.Add(typeof(Texture2D), "CursorRotate");
+		return resources;
 	}
 
 	public string ServerPlatform { get { return "Steam"; } }
