@@ -2,9 +2,6 @@ using System;
 
 namespace Chess2
 {
-using Stone = Piece;
-using Side = Player;
-
 /// <summary>
 /// One capture, recording the piece that took, the piece taken and the square. FollowUp holds a
 /// move to resolve after the capture.

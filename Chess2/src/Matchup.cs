@@ -3,9 +3,6 @@ using System.Collections.Generic;
 
 namespace Chess2
 {
-using Stone = Piece;
-using Side = Player;
-
 public class Matchup
 {
     public readonly Player Light;

@@ -1,8 +1,5 @@
 namespace Chess2
 {
-using Stone = Piece;
-using Side = Player;
-
 /// <summary>
 /// Holds who moves this round (Attacker) and who waits (Defender).
 /// </summary>
