@@ -25,7 +25,7 @@ public class Matchup
         Dark .Color = Color.Dark;
     }
 
-    public IEnumerable<Player> XPlayers()
+    public IEnumerable<Player> Players()
     {
         yield return Light;
         yield return Dark ;

@@ -46,7 +46,7 @@ namespace Tests.Core
             for (var i = 0; i < 10 && !(duel && stones); i++)
             {
                 var game = NewGame(army, (army + 1) % 6);
-                foreach (var p in game.Situation.Matchup.XPlayers())
+                foreach (var p in game.Situation.Matchup.Players())
                 {
                     p.Stones.OnGained = _ => stones = true;
                     p.Stones.OnDestroyed = _ => stones = true;
