@@ -126,8 +126,8 @@ namespace Chess2
         {
             foreach (var potentialThreat in KingThreats(at, situation))
             {
-                var at_ = situation.Position.GetPiece(potentialThreat);
-                if (at_ != null && !at_.Team.Equals(who) && at_.ReverseKingThreat(at, potentialThreat, situation))
+                var piece = situation.Position.GetPiece(potentialThreat);
+                if (piece != null && !piece.Team.Equals(who) && piece.ReverseKingThreat(at, potentialThreat, situation))
                     return true;
             }
             return false;
