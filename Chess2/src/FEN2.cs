@@ -133,8 +133,7 @@ namespace Chess2 {
         }
 
         public void SetupPosition(Situation situation, Undo undo){
-            var fen2 = Fen2;
-            var board = fen2.Split(' ')[1];
+            var board = Fen2.Split(' ')[1];
             var rankStrings = board.Split('/');
 
             situation.Position.Clear(undo);

@@ -128,8 +128,7 @@ namespace Chess2
                         Piece piece = situation.Position.GetPiece(from);
                         if ((piece != null) && Piece.CaptureValid(situation, this, piece, me, from))
                         {
-                            EnPassant result = new EnPassant(me, from, attackable);
-                            return result;
+                            return new EnPassant(me, from, attackable);
                         }
                     }
                 }
