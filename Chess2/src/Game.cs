@@ -30,7 +30,7 @@ namespace Chess2
             var dest = new Game(this.Situation.Matchup.CopyForSim(), this.Situation.Rules);
             dest.StartWithMiniStep(null);
             // The light clock is started by hand because this start path does not start any clock.
-            dest.Situation.Matchup.Light.Clock.Start((Undo)null);
+            dest.Situation.Matchup.Light.Clock.Start(null);
 
             var history = this.History.Copy();
 
