@@ -25,9 +25,7 @@ namespace Chess2
             Teleport cached = Cache[from.X, from.Y, to.X, to.Y];
             if (cached == null)
             {
-                Teleport newValue;
-                Cache[from.X, from.Y, to.X, to.Y] = newValue = new Teleport(from, to);
-                return newValue;
+                return Cache[from.X, from.Y, to.X, to.Y] = new Teleport(from, to);
             }
             return cached;
         }
@@ -42,7 +40,7 @@ namespace Chess2
             string value = NotationCache[From.X, From.Y, To.X, To.Y];
             if (value == null)
             {
-                NotationCache[From.X, From.Y, To.X, To.Y] = value = StringExtensions.FormatX("{0}-{1}", new object[] { From, To });
+                NotationCache[From.X, From.Y, To.X, To.Y] = value = "{0}-{1}".FormatX(From, To);
             }
             return value;
         }
