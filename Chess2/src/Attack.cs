@@ -6,8 +6,8 @@ namespace Chess2
 	[Serializable]
 	class Attack : Teleport
 	{
-		private static Attack[,,,] Cache = new Attack[8, 8, 8, 8];
-		private static string[,,,] NotationCache = new string[8, 8, 8, 8];
+		private static Attack[,,,] Cache = new Attack[Board.Dimensions, Board.Dimensions, Board.Dimensions, Board.Dimensions];
+		private static string[,,,] NotationCache = new string[Board.Dimensions, Board.Dimensions, Board.Dimensions, Board.Dimensions];
 		
 		protected Attack(Square from, Square to) : base(from, to) { }
 

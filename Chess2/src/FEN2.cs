@@ -139,7 +139,7 @@ namespace Chess2 {
             situation.Position.Clear(undo);
             // Ranks are read from the top down, so the first rank string becomes rank 7 and the
             // last becomes rank 0.
-            var rank = 8;
+            var rank = Board.Dimensions;
             foreach(var rankString in rankStrings){
                 rank = rank - 1;
                 var file = 0;

@@ -37,7 +37,7 @@ namespace Chess2
         }
 
 
-        private static string[,] StringCache = new string[8, 8];
+        private static string[,] StringCache = new string[Board.Dimensions, Board.Dimensions];
         public override string ToString()
         {
             // The caches are 8x8, so a square with X or Y outside 0..7 throws
@@ -51,7 +51,7 @@ namespace Chess2
             return ToString().GetHashCode();
         }
 
-        private static string[,] NotationCache = new string[8, 8];
+        private static string[,] NotationCache = new string[Board.Dimensions, Board.Dimensions];
         public string Notation()
         {
             return NotationCache[_x, _y] ?? (NotationCache[_x, _y] = (char)('A' + X) + (Y + 1).ToString());

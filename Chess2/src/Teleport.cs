@@ -10,8 +10,8 @@ namespace Chess2
         /// Instances are shared per from/to pair, so Teleport must stay immutable. Every coordinate
         /// must be in 0..7, or the index throws.
         /// </summary>
-        private static Teleport[, , ,] Cache = new Teleport[8, 8, 8, 8];
-        private static string[, , ,] NotationCache = new string[8, 8, 8, 8];
+        private static Teleport[, , ,] Cache = new Teleport[Board.Dimensions, Board.Dimensions, Board.Dimensions, Board.Dimensions];
+        private static string[, , ,] NotationCache = new string[Board.Dimensions, Board.Dimensions, Board.Dimensions, Board.Dimensions];
         internal readonly Square From;
         internal readonly Square To;
         protected Teleport(Square from, Square to)
