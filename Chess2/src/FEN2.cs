@@ -133,14 +133,13 @@ namespace Chess2 {
         }
 
         public void SetupPosition(Situation situation, Undo undo){
-            var fen2 = Fen2;
-            var board = fen2.Split(' ')[1];
+            var board = Fen2.Split(' ')[1];
             var rankStrings = board.Split('/');
 
             situation.Position.Clear(undo);
             // Ranks are read from the top down, so the first rank string becomes rank 7 and the
             // last becomes rank 0.
-            var rank = 8;
+            var rank = Board.Dimensions;
             foreach(var rankString in rankStrings){
                 rank = rank - 1;
                 var file = 0;

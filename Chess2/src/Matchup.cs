@@ -3,9 +3,6 @@ using System.Collections.Generic;
 
 namespace Chess2
 {
-using Stone = Piece;
-using Side = Player;
-
 public class Matchup
 {
     public readonly Player Light;
@@ -28,7 +25,7 @@ public class Matchup
         Dark .Color = Color.Dark;
     }
 
-    public IEnumerable<Player> XPlayers()
+    public IEnumerable<Player> Players()
     {
         yield return Light;
         yield return Dark ;

@@ -10,8 +10,8 @@ namespace Chess2
         /// Instances are shared per from/to pair, so Teleport must stay immutable. Every coordinate
         /// must be in 0..7, or the index throws.
         /// </summary>
-        private static Teleport[, , ,] Cache = new Teleport[8, 8, 8, 8];
-        private static string[, , ,] NotationCache = new string[8, 8, 8, 8];
+        private static Teleport[, , ,] Cache = new Teleport[Board.Dimensions, Board.Dimensions, Board.Dimensions, Board.Dimensions];
+        private static string[, , ,] NotationCache = new string[Board.Dimensions, Board.Dimensions, Board.Dimensions, Board.Dimensions];
         internal readonly Square From;
         internal readonly Square To;
         protected Teleport(Square from, Square to)
@@ -25,9 +25,7 @@ namespace Chess2
             Teleport cached = Cache[from.X, from.Y, to.X, to.Y];
             if (cached == null)
             {
-                Teleport newValue;
-                Cache[from.X, from.Y, to.X, to.Y] = newValue = new Teleport(from, to);
-                return newValue;
+                return Cache[from.X, from.Y, to.X, to.Y] = new Teleport(from, to);
             }
             return cached;
         }
@@ -42,7 +40,7 @@ namespace Chess2
             string value = NotationCache[From.X, From.Y, To.X, To.Y];
             if (value == null)
             {
-                NotationCache[From.X, From.Y, To.X, To.Y] = value = StringExtensions.FormatX("{0}-{1}", new object[] { From, To });
+                NotationCache[From.X, From.Y, To.X, To.Y] = value = "{0}-{1}".FormatX(From, To);
             }
             return value;
         }
