@@ -3,7 +3,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 namespace WeltaVan{
-	public static class TransformExtensions{
+	public static partial class TransformExtensions{
 		
 		/// <summary>
 		/// Pre-order and depth first: self comes first, then each child followed by that child's

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 namespace WeltaVan {
-	public static class TransformExtensions2 {
+	public static partial class TransformExtensions {
 		/// <summary>
 		/// Moves the object by offset (world space) and the vertices back by the same shift in the
 		/// object's own space, so the drawn mesh stays in place and only the origin shifts.
