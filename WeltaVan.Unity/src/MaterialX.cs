@@ -66,7 +66,7 @@ namespace WeltaVan{
 		/// hash alike.
 		/// </summary>
 		public override int GetHashCode(){
-			return ((object)StringExtensions.Join(":", new string[]{this.MainTex, this.Unlit.ToString()})).GetHashCode();
+			return StringExtensions.Join(":", new string[]{this.MainTex, this.Unlit.ToString()}).GetHashCode();
 		}
 
 		public bool Equals(MaterialX other){

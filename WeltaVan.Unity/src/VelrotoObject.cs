@@ -21,7 +21,7 @@ namespace WeltaVan
 				return;
 
 			gameObject.name = GetType().ToString();
-			var comp = ( ( VelrotoObjectUpdater ) gameObject.Component<VelrotoObjectUpdater>() );
+			var comp = gameObject.Component<VelrotoObjectUpdater>();
 			// Links the updater component back to this object.
 			comp.obj = this;
 
