@@ -85,9 +85,7 @@ namespace WeltaVan
 			anim.Play( name );
 
 			// The state is returned so callers can change speed, wrap mode or time after Play.
-			var state = anim[ name ];
-
-			return state;
+			return anim[ name ];
 
 
 		}
@@ -114,9 +112,7 @@ namespace WeltaVan
 			anim.AddClip( clip, name );
 			anim.Play( name );
 
-			var state = anim[ name ];
-
-			return state;
+			return anim[ name ];
 		}
 
 		public static void Animate<T>( this T self, string parameter, float start, float end, float time ) where T : Component

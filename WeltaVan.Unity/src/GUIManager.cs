@@ -72,8 +72,7 @@ namespace WeltaVan {
 
 			var hitpoint = hit.collider.gameObject;
 			// Events sent by the object clicked.
-			var receiver = hitpoint.GetComponent<GUIReceiver>();
-			return receiver;
+			return hitpoint.GetComponent<GUIReceiver>();
 		}
 
 		void Start()

@@ -102,8 +102,7 @@ namespace WeltaVan
 		/// </summary>
 		public void Parent( GameObject parent, bool move = false )
 		{
-			Vector3 wasPos;
-			wasPos = new Vector3();
+			Vector3 wasPos = new Vector3();
 			if ( move )
 				wasPos = gameObject.transform.localPosition;
 			gameObject.transform.parent = parent.transform;
