@@ -70,9 +70,9 @@ namespace WeltaVan {
 				return null;
 			}
 
-			var hitpoint = hit.collider.gameObject;
+			var hitObject = hit.collider.gameObject;
 			// Events sent by the object clicked.
-			return hitpoint.GetComponent<GUIReceiver>();
+			return hitObject.GetComponent<GUIReceiver>();
 		}
 
 		void Start()

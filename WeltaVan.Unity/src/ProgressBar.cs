@@ -17,7 +17,7 @@ namespace WeltaVan {
 
 		protected EmptyCenter Center;
 
-		protected Vector3 InitialTransform;
+		protected Vector3 InitialPosition;
 
 		protected Vector3 Pivot;
 
@@ -28,7 +28,7 @@ namespace WeltaVan {
 		public ProgressBar(GameObject full, EmptyCenter center) : base(full, wrapper: true) {
 			Full = full.GetComponent<MeshFilter>();
 			Center = center;
-			InitialTransform = full.transform.localPosition;
+			InitialPosition = full.transform.localPosition;
 			var bounds = full.Bounds();
 
 			switch (Center) {
@@ -87,7 +87,7 @@ namespace WeltaVan {
 				Full.mesh.uv = AlphaUV;
 				// Shifting by Pivot times missing keeps the anchored edge still; for SIDES the
 				// pivot is zero so the bar stays centred.
-				Full.transform.localPosition = InitialTransform + (Pivot * missing);
+				Full.transform.localPosition = InitialPosition + (Pivot * missing);
 			}
 		}
 	}

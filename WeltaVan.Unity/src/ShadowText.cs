@@ -13,11 +13,11 @@ namespace WeltaVan{
 			this.Foreground = this.gameObject.AddComponent<TextMesh>();
 			this.ForegroundRenderer = this.gameObject.GetComponent<MeshRenderer>();
 
-			VelrotoObject foo = new VelrotoObject();
-			foo.gameObject.name = "Shadow";
-			this.Shadow = foo.gameObject.AddComponent<TextMesh>();
-			this.ShadowRenderer = foo.gameObject.GetComponent<MeshRenderer>();
-			foo.Parent(this, false);
+			VelrotoObject shadowObject = new VelrotoObject();
+			shadowObject.gameObject.name = "Shadow";
+			this.Shadow = shadowObject.gameObject.AddComponent<TextMesh>();
+			this.ShadowRenderer = shadowObject.gameObject.GetComponent<MeshRenderer>();
+			shadowObject.Parent(this, false);
 
 			this.Foreground.characterSize = this.Shadow.characterSize = 10f; // make thing resolution indep
 			this.Font = this.Font; // set required material colors
