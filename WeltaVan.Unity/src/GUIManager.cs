@@ -70,10 +70,9 @@ namespace WeltaVan {
 				return null;
 			}
 
-			var hitpoint = hit.collider.gameObject;
+			var hitObject = hit.collider.gameObject;
 			// Events sent by the object clicked.
-			var receiver = hitpoint.GetComponent<GUIReceiver>();
-			return receiver;
+			return hitObject.GetComponent<GUIReceiver>();
 		}
 
 		void Start()

@@ -21,7 +21,7 @@ namespace WeltaVan
 				return;
 
 			gameObject.name = GetType().ToString();
-			var comp = ( ( VelrotoObjectUpdater ) gameObject.Component<VelrotoObjectUpdater>() );
+			var comp = gameObject.Component<VelrotoObjectUpdater>();
 			// Links the updater component back to this object.
 			comp.obj = this;
 
@@ -102,8 +102,7 @@ namespace WeltaVan
 		/// </summary>
 		public void Parent( GameObject parent, bool move = false )
 		{
-			Vector3 wasPos;
-			wasPos = new Vector3();
+			Vector3 wasPos = new Vector3();
 			if ( move )
 				wasPos = gameObject.transform.localPosition;
 			gameObject.transform.parent = parent.transform;
