@@ -31,11 +31,11 @@ public class ScheduledItem
 	}
 
 	/// <summary>
-	/// Moves the parameter from its present value to end in time seconds; easeOutOnly gives a
+	/// Moves the parameter from its present value to end in time seconds; linear gives a
 	/// straight line instead of easing in and out.
 	/// </summary>
-	public void Animation(Transform what, string parameter, Vector3 end, float time, bool easeOutOnly)
+	public void Animation(Transform what, string parameter, Vector3 end, float time, bool linear)
 	{
-		what.Animate(parameter, end, time, easeOutOnly);
+		what.Animate(parameter, end, time, linear);
 	}
 }

@@ -18,21 +18,21 @@ namespace WeltaVan
 		}
 
 		#region animations
-		public static AnimationState Animate<T>( this T self, string parameter, Vector3 end, float time, bool easeOutOnly = false ) where T : Component
+		public static AnimationState Animate<T>( this T self, string parameter, Vector3 end, float time, bool linear = false ) where T : Component
 		{
 			// parameter must name a public Vector3 property on T. A name that is not found makes
 			// GetProperty return null, and the following call then throws.
 			var property = ( Vector3 ) typeof( T ).GetProperty( parameter ).GetValue( self, null );
 
-			return self.Animate( parameter, property, end, time, easeOutOnly );
+			return self.Animate( parameter, property, end, time, linear );
 		}
 
-		public static AnimationState Animate<T>( this T self, string parameter, Vector3 start, Vector3 end, float time, bool easeOutOnly = false ) where T : Component
+		public static AnimationState Animate<T>( this T self, string parameter, Vector3 start, Vector3 end, float time, bool linear = false ) where T : Component
 		{
 			AnimationCurve x, y, z;
 
-			// easeOutOnly true gives linear curves. False gives ease-in-out curves.
-			if ( easeOutOnly )
+			// linear true gives linear curves. False gives ease-in-out curves.
+			if ( linear )
 			{
 				x = AnimationCurve.Linear( 0, start.x, time, end.x );
 				y = AnimationCurve.Linear( 0, start.y, time, end.y );
