@@ -19,7 +19,7 @@ namespace WeltaVan
     public IEnumerator<Pair<K, V>> GetEnumerator()
     {
       // List enumeration keeps insertion order, including repeated keys.
-      return (IEnumerator<Pair<K, V>>)Items.GetEnumerator();
+      return Items.GetEnumerator();
     }
 
     /// Function required by foreach.
