@@ -76,7 +76,7 @@ namespace WeltaVan
 
         public IEnumerator GetEnumerator()
         {
-            return ((IEnumerable)Data).GetEnumerator();
+            return Data.GetEnumerator();
         }
 
         /// <summary>
