@@ -29,8 +29,8 @@ namespace WeltaVan
 				Observers.Clear();
 				while (Notifications.NonEmpty())
 				{
-					var observerList = Notifications.Dequeue();
-					observerList();
+					var observer = Notifications.Dequeue();
+					observer();
 				}
 			}
 		}
