@@ -14,15 +14,13 @@ namespace WeltaVan
         static public Action<Arg> AllActions<Arg, T>() where T : Attribute
         {
             Action<Arg> subscribers = null;
-            Action<Arg> noop = null;
 
             foreach (var method in Attributes.Methods<T>())
                 subscribers += (Action<Arg>)Delegate.CreateDelegate(typeof(Action<Arg>), method, true) ;
 
             if (subscribers == null)
             {
-                if (noop == null) noop = arg => { };
-                subscribers = noop;
+                subscribers = arg => { };
             }
 
             return subscribers;
