@@ -248,8 +248,7 @@ namespace WeltaVan.AI
             {
                 if (Current.IsLeaf())
                 {
-                    var n = best ? 1 : -1;
-                    var num = Current.Expand(Values, n, random, Visited);
+                    var num = Current.Expand(Values, best ? 1 : -1, random, Visited);
                                     
                     // Current's lock is released while ancestors are locked and pruned, which
                     // avoids holding two node locks at once.
