@@ -125,8 +125,8 @@ namespace WeltaVan.AI
                     // worst is swapped into top when a lower child is found, so exactly one child
                     // is dropped.
                     double worst = Children[0].Value;
-                    var bestNode = Children[0];
-                    childDiff = bestNode.Descendents;
+                    var worstNode = Children[0];
+                    childDiff = worstNode.Descendents;
                     var top = new MonteCarloActiveNode[Children.Length - 1];
 
                     for (int i = 1; i < Children.Length; i++)
@@ -134,10 +134,10 @@ namespace WeltaVan.AI
                         var node = Children[i];
                         if (Children[i].Value < worst)
                         {
-                            node = bestNode;
+                            node = worstNode;
                             worst = Children[i].Value;
-                            bestNode = Children[i];
-                            childDiff = bestNode.Descendents;
+                            worstNode = Children[i];
+                            childDiff = worstNode.Descendents;
                         }
                         top[i - 1] = node;
                     }
